@@ -1,0 +1,10 @@
+namespace Lorviren.Cloud
+{
+   public enum ConfigPreset {
+		LOCAL,
+		ALPHA,
+		BETA,
+		PRODUCTION,
+		CUSTOM
+	};
+}

@@ -1,0 +1,36 @@
+using System;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace Lorviren.Cloud.Models.Binding
+{
+    /// <summary>
+    /// Activity message carrying a command, a context and a raw JSON payload.
+    /// </summary>
+    public class ActivityPacket
+    {
+        public ActivityCommand Command { get; set; }
+        public ActivityContext Context { get; set; }
+        /// <summary>
+        /// The getter is protected, so the payload is written on input but left out when the object
+        /// is serialized.
+        /// </summary>
+        public JObject Data { protected get; set; }
+
+        /// <summary>
+        /// Image context gives an ImageActivityPacket; every other context returns the base packet
+        /// as parsed. Null JSON input makes baseStatus null and throws.
+        /// </summary>
+        public static ActivityPacket Parse(String json)
+        {
+            ActivityPacket baseStatus = JsonConvert.DeserializeObject<ActivityPacket>(json);
+            switch (baseStatus.Context)
+            {
+                case ActivityContext.Image:
+                    return new ImageActivityPacket(baseStatus.Command, baseStatus.Data);
+                default:
+                    return baseStatus;
+            }
+        }
+    }
+}

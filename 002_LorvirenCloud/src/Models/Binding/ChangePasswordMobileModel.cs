@@ -1,0 +1,20 @@
+using System;
+using System.ComponentModel.DataAnnotations;
+
+namespace Lorviren.Cloud.Models.Binding
+{
+    /// <summary>
+    /// Password change confirmed by a code sent to a phone.
+    /// </summary>
+    public class ChangePasswordMobileModel
+    {
+        [Required]
+        public String Password { get; set; }
+
+        [Required]
+        public String ConfirmPassword { get; set; }
+
+        [Required]
+        public String Code { get; set; }
+    }
+}

@@ -1,0 +1,39 @@
+using System;
+using Lorviren.Cloud.Models.Binding;
+using Lorviren.Cloud.Plotting;
+
+namespace Lorviren.Cloud.Vitals
+{
+    /// <summary>
+    /// A single timestamped reading. UTCTimestamp defaults to the moment of construction.
+    /// </summary>
+    public class VitalSign
+    {
+        public PlotScalarCode PlotScalarCode { get; set; }
+        public double Value { get; set; }
+        public DateTime UTCTimestamp { get; set; }
+        public VitalsType VitalsType { get; set; }
+
+        public VitalSign()
+        {
+            this.UTCTimestamp = DateTime.UtcNow;
+        }
+
+        /// <summary>
+        /// Keeps the source timestamp instead of the new object's construction time.
+        /// </summary>
+        public static VitalSign Copy(VitalSign obj)
+        {
+            if (obj == null) return null;
+
+            var newVitals = new VitalSign()
+            {
+                PlotScalarCode = obj.PlotScalarCode,
+                UTCTimestamp = obj.UTCTimestamp,
+                Value = obj.Value,
+                VitalsType = obj.VitalsType
+            };
+            return newVitals;
+        }
+    }
+}

@@ -1,0 +1,196 @@
+using Lorviren.Cloud.Web.Extensions;
+using Newtonsoft.Json;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace Lorviren.Cloud.Web.Server.Managers
+{
+
+    public class EnumManager
+    {
+
+        public static string SerializePrefix { get; set; }
+
+        public static void RegisterEnumsIn(System.Reflection.Assembly assembly, string @namespace)
+        {
+            foreach (Type enumType in assembly.GetTypes().Where(t => String.Equals(t.Namespace, @namespace, StringComparison.Ordinal)).ToArray())
+            {
+                if (enumType.IsEnum)
+                {
+                    // Each call adds new records without checking for duplicates, so registering a
+                    // namespace or type twice writes its objects twice.
+                    lock (EnumRecordsLock)
+                        EnumRecords.Add(new EnumRecord(enumType, true));
+                }
+            }
+        }
+
+        public static void RegisterEnum<T>() where T : struct, IConvertible, IFormattable, IComparable
+        {
+            RegisterEnum<T>(true);
+        }
+
+        public static void RegisterEnum<T>(bool serializeToJson) where T : struct, IConvertible, IFormattable, IComparable
+        {
+            lock (EnumRecordsLock)
+                EnumRecords.Add(new EnumRecord(typeof(T), serializeToJson));
+        }
+
+        public static string SerializeToJson()
+        {
+            lock (EnumRecordsLock)
+            {
+                // SerializePrefix must be set before this call; a null value throws here.
+                string[] namespaceParts = SerializePrefix.Split('.');
+                string namespaceJson = string.Empty;
+                string curNamespace = string.Empty;
+                foreach (string namespacePart in namespaceParts)
+                {
+                    if (string.IsNullOrEmpty(namespacePart)) continue;
+                    curNamespace += namespacePart;
+                    // Emits one guard per dotted prefix, e.g. SerializePrefix "App.Enums." yields
+                    // window.App then window.App.Enums, so the assignments below have a parent
+                    // object. Empty parts from the trailing dot are skipped.
+                    namespaceJson += String.Format("if(!window.{0}){{ window.{0} = {{}}; }}\n", curNamespace);
+                    curNamespace += ".";
+                }
+
+                // EnumList names every registered enum, including those registered with
+                // serializeToJson false, whose objects are not written.
+                string enumListJs = SerializePrefix + "EnumList = [" + string.Join(",", EnumRecords.Select(s => "\"" + s.Type.Name + "\"").ToArray()) + "];" + Environment.NewLine;
+
+                return namespaceJson
+                    + enumListJs
+                    + string.Join(Environment.NewLine, EnumRecords.Where(x => x.SerializeToJson)
+                                        .ToList()
+                                        .ConvertAll(new Converter<EnumRecord, string>(SerializeToJson)).ToArray());
+            }
+        }
+
+        public static string SerializeToJson(EnumRecord record)
+        {
+            List<string> items = new List<string>();
+            List<string> items2 = new List<string>();
+            List<string> items3 = new List<string>();
+            foreach (EnumRecordItem x in record.Items)
+            {
+                items.Add(String.Format("\"{0}\": {1}", x.CodeName, x.Value));
+                items2.Add(String.Format("\"{0}\": \"{1}\"", x.CodeName, x.DisplayName));
+                // Values become bare object keys, e.g. 2: "openOrder"; two fields sharing a value
+                // produce duplicate keys, where the later one wins in JavaScript.
+                items3.Add(String.Format("{0}: \"{1}\"", x.Value, x.CodeName));
+            }
+
+            string js = SerializePrefix + record.Type.Name + " = { " + String.Join(", ", items.ToArray()) + " };\n";
+            js += SerializePrefix + record.Type.Name + "Names = { " + String.Join(", ", items2.ToArray()) + " };\n";
+            js += SerializePrefix + record.Type.Name + "Values = { " + String.Join(", ", items3.ToArray()) + " };";
+            return js;
+        }
+
+
+        public static List<EnumRecord> GetRegisteredEnumRecords()
+        {
+            List<EnumRecord> records = new List<EnumRecord>();
+            lock (EnumRecordsLock)
+                records = JsonConvert.DeserializeObject<List<EnumRecord>>(JsonConvert.SerializeObject(EnumRecords));
+            return records;
+        }
+
+        private static List<EnumRecord> EnumRecords = new List<EnumRecord>();
+        private static object EnumRecordsLock = new object();
+    }
+
+
+    public class EnumRecord
+    {
+
+        public Type Type { get; set; }
+
+        public string TypeName { get { return Type.Name; } }
+
+        public bool SerializeToJson { get; set; }
+
+        public List<EnumRecordItem> Items { get; set; }
+
+
+        public EnumRecord(Type type, bool serializeToJson)
+        {
+            // Guards the non-generic path; RegisterEnum's constraints admit any struct, not only
+            // enums.
+            if (!type.IsEnum) throw new ArgumentException("T must be an enumerated type.");
+
+            Type = type;
+            SerializeToJson = serializeToJson;
+            Items = new List<EnumRecordItem>();
+
+            foreach (FieldInfo x in type.GetFields(BindingFlags.Static | BindingFlags.Public))
+            {
+                EnumRecordItem item = new EnumRecordItem();
+                // The raw constant is unboxed straight to int, so an enum whose underlying type is
+                // not int (byte, long, etc.) throws InvalidCastException here.
+                item.Value = (int)x.GetRawConstantValue();
+
+                // When several EnumRecordAttribute instances apply, the last one enumerated wins;
+                // a null or empty CodeName or DisplayName from it still falls back to the field
+                // name below.
+                foreach (object attr in x.GetCustomAttributes(typeof(EnumRecordAttribute), true))
+                {
+                    EnumRecordAttribute x1 = (EnumRecordAttribute)attr;
+                    item.CodeName = x1.CodeName;
+                    item.DisplayName = x1.DisplayName;
+                }
+
+                if (String.IsNullOrEmpty(item.CodeName))
+                {
+                    // Lower-cases only the first character, e.g. "OpenOrder" becomes "openOrder";
+                    // a one-character name such as "A" becomes "a".
+                    item.CodeName = x.Name.Substring(0, 1).ToLowerInvariant() + x.Name.Substring(1);
+                }
+
+                if (String.IsNullOrEmpty(item.DisplayName))
+                {
+                    item.DisplayName = x.Name.ToTitleCase();
+                }
+
+                Items.Add(item);
+            }
+        }
+
+    }
+
+
+    public class EnumRecordItem
+    {
+
+        public string CodeName { get; set; }
+
+        public string DisplayName { get; set; }
+
+        public int Value { get; set; }
+
+    }
+
+
+    public class EnumRecordAttribute : Attribute
+    {
+
+        public string CodeName { get; set; }
+
+        public string DisplayName { get; set; }
+
+        public EnumRecordAttribute(string codeName, string displayName)
+        {
+            CodeName = codeName;
+            DisplayName = displayName;
+        }
+
+        public EnumRecordAttribute(string codeName)
+        {
+            CodeName = codeName;
+        }
+
+    }
+
+}

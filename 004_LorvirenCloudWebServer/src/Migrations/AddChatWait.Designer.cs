@@ -1,0 +1,22 @@
+namespace Lorviren.Cloud.Web.Server.Migrations {
+    using System.CodeDom.Compiler;
+    using System.Data.Entity.Migrations.Infrastructure;
+    using System.Resources;
+    
+    [GeneratedCode("EntityFramework.Migrations", "6.1.0-30225")]
+    public sealed partial class AddChatWait : IMigrationMetadata {
+        private readonly ResourceManager Resources = new ResourceManager(typeof(AddChatWait));
+        
+        string IMigrationMetadata.Id {
+            get { return "201508132141123_AddChatWait"; }
+        }
+        
+        string IMigrationMetadata.Source {
+            get { return null; }
+        }
+        
+        string IMigrationMetadata.Target {
+            get { return Resources.GetString("Target"); }
+        }
+    }
+}

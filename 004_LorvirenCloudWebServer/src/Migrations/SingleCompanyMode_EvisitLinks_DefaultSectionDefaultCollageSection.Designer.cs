@@ -1,0 +1,23 @@
+namespace Lorviren.Cloud.Web.Server.Migrations {
+    using System.CodeDom.Compiler;
+    using System.Data.Entity.Migrations;
+    using System.Data.Entity.Migrations.Infrastructure;
+    using System.Resources;
+    
+    [GeneratedCode("EntityFramework.Migrations", "6.1.0-30225")]
+    public sealed partial class SingleCompanyMode_EvisitLinks_DefaultSectionDefaultCollageSection : IMigrationMetadata {
+        private readonly ResourceManager Resources = new ResourceManager(typeof(SingleCompanyMode_EvisitLinks_DefaultSectionDefaultCollageSection));
+        
+        string IMigrationMetadata.Id {
+            get { return "201507190128127_SingleCompanyMode_EvisitLinks_DefaultSectionDefaultCollageSection"; }
+        }
+        
+        string IMigrationMetadata.Source {
+            get { return null; }
+        }
+        
+        string IMigrationMetadata.Target {
+            get { return Resources.GetString("Target"); }
+        }
+    }
+}

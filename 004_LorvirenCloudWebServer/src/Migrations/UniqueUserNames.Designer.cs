@@ -1,0 +1,28 @@
+using System.CodeDom.Compiler;
+using System.Data.Entity.Migrations;
+using System.Data.Entity.Migrations.Infrastructure;
+using System.Resources;
+    
+namespace Lorviren.Cloud.Web.Server.Migrations
+{
+    [GeneratedCode("EntityFramework.Migrations", "6.1.0-30225")]
+    public sealed partial class UniqueUserNames : IMigrationMetadata
+    {
+        private readonly ResourceManager Resources = new ResourceManager(typeof(UniqueUserNames));
+        
+        string IMigrationMetadata.Id
+        {
+            get { return "201606202122321_UniqueUserNames"; }
+        }
+        
+        string IMigrationMetadata.Source
+        {
+            get { return null; }
+        }
+        
+        string IMigrationMetadata.Target
+        {
+            get { return Resources.GetString("Target"); }
+        }
+    }
+}

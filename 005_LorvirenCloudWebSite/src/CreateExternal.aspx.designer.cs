@@ -1,0 +1,8 @@
+namespace Lorviren.Cloud.Web.Site
+{
+    public partial class CreateExternal
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlGenericControl ThemeLink;
+        protected global::System.Web.UI.WebControls.Literal js;
+    }
+}

@@ -1,0 +1,10 @@
+using System.Linq;
+
+namespace Common.Queryable
+{
+  public enum SortDirection
+  {
+    Ascending,
+    Descending
+  }
+}
