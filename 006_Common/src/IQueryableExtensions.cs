@@ -41,12 +41,8 @@ namespace Common
       }
       else
       {
-        var whereCallExpression = Expression.Call(
-            typeof(System.Linq.Queryable), "Where",
-            new Type[] { typeof(T) },
-            query.Expression);
-
-        return query.Provider.CreateQuery<T>(whereCallExpression);
+        // Every leaf was dropped: nothing to filter on, so the query is left alone.
+        return query;
       }
     }
 
@@ -169,7 +165,7 @@ namespace Common
           case Queryable.FilterValueOperator.Contains:
             // Looks up the property type's own instance method by name, so for a string property
             // this is a substring test with the value as argument.
-            var containsMethod = mainProperty.PropertyType.GetMethod("Contains");
+            var containsMethod = mainProperty.PropertyType.GetMethod("Contains", new[] { right.Type });
             if (containsMethod == null)
               throw new Exception(String.Format("Could not create filter body. Type '{0}' is incompatible with 'Contains' operator.", typeof(T).FullName));
 

@@ -1,0 +1,13 @@
+#!/usr/bin/env bash
+# Installs the Debian packages the build, the tests and the start need, when they are missing.
+set -euo pipefail
+need=()
+command -v mono >/dev/null || need+=(mono-complete)
+command -v mariadbd >/dev/null || need+=(mariadb-server)
+command -v nginx >/dev/null || need+=(nginx-light)
+command -v fastcgi-mono-server4 >/dev/null || need+=(mono-fastcgi-server4)
+if [ ${#need[@]} -gt 0 ]; then
+  SUDO=; [ "$(id -u)" = 0 ] || SUDO=sudo
+  $SUDO apt-get update -q
+  DEBIAN_FRONTEND=noninteractive $SUDO apt-get install -y -q "${need[@]}"
+fi
