@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using Newtonsoft.Json;
 
 using Lorviren.Cloud.Utils;
-using Lorviren.Cloud.Platform;
-using Lorviren.Cloud.Api;
 
 namespace Lorviren.Cloud.LorvirenEmr
 {

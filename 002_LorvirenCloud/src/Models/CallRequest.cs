@@ -1,4 +1,3 @@
-using Lorviren.Cloud.Pubsub;
 
 namespace Lorviren.Cloud.Models
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Lorviren.Cloud.Attributes;
-using Lorviren.Cloud.Http;
 using Newtonsoft.Json;
 
 namespace Lorviren.Cloud.Models

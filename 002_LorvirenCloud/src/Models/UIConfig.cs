@@ -6,8 +6,6 @@ using System.Resources;
 
 using Lorviren.Cloud.Attributes;
 using Lorviren.Cloud.Localizations;
-using Lorviren.Cloud.Platform;
-using Lorviren.Cloud.Services;
 
 namespace Lorviren.Cloud.Models
 {

@@ -14,7 +14,7 @@ namespace Lorviren.Cloud.Scaffolding
 
         public bool IsWaiting
         {
-            get { return m_tcs.Task.IsCompleted; }
+            get { return !m_tcs.Task.IsCompleted; }
         }
 
         public Task WaitAsync() { return m_tcs.Task; }

@@ -42,12 +42,12 @@ namespace Lorviren.Cloud.Utils
                 return Localization.LABEL_ONE_MONTH_AGO;
             }
 
-            if (totalDaysDouble > 1)
+            if (totalDaysDouble >= 2)
             {
                 return string.Format(Localization.LABEL_DAYS_AGO_FORMAT, ((int)totalDaysDouble));
             }
 
-            if (totalDaysDouble == 1)
+            if (totalDaysDouble >= 1)
             {
                 return Localization.LABEL_YESTERDAY;
             }
