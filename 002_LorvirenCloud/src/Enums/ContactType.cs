@@ -7,6 +7,8 @@ namespace Lorviren.Cloud.Enums
 		/// </summary>
 		Personal = 1,
 		Institution = 2,
-		Global = 3
+		Global = 3,
+		Employee = 4,
+		Cloud = 5
 	}
 }

@@ -9,6 +9,8 @@ namespace Lorviren.Cloud.Enums
 		Tablet = 2,
 		Watch = 3,
 		Glasses = 4,
-		Computer = 5
+		Computer = 5,
+		MedCollage = 6,
+		Local = 7
 	}
 }

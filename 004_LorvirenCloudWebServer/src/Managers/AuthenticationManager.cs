@@ -1,4 +1,3 @@
-using Lorviren.Cloud.Logging;
 using Lorviren.Cloud.Models;
 using Lorviren.Cloud.Web.I18n;
 using Lorviren.Cloud.Web.Server.Database;

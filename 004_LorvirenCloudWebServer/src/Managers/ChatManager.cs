@@ -1,10 +1,9 @@
 using FM.WebSync.Server;
 using Lorviren.Cloud.Models;
 using Lorviren.Cloud.Models.WaitingRoom;
+using ChatMessage = Lorviren.Cloud.Models.WaitingRoom.ChatMessage;
 using Lorviren.Cloud.Web.I18n;
 using Lorviren.Cloud.Web.Server.Database;
-using Lorviren.Cloud.Web.Server.Util;
-using Lorviren.Cloud.Web.Shared;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

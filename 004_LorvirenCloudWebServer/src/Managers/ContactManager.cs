@@ -1,7 +1,6 @@
 using Lorviren.Cloud.Enums;
 using Lorviren.Cloud.Models;
 using Lorviren.Cloud.Models.Binding;
-using Lorviren.Cloud.Network;
 using Lorviren.Cloud.Web.Server.Database;
 using Lorviren.Cloud.Web.Server.Network;
 using System;

@@ -1,10 +1,8 @@
 using Common;
-using Common.Json;
 using Common.Queryable;
 using FM;
 using log4net;
 using Lorviren.Cloud.Models;
-using Lorviren.Cloud.Models.Extensions;
 using Lorviren.Cloud.Web.Server.Database;
 using System;
 using System.Collections.Generic;

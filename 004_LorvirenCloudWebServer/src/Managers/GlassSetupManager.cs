@@ -1,5 +1,4 @@
 using Lorviren.Cloud.Models;
-using Lorviren.Cloud.Reports;
 using Lorviren.Cloud.Web.Server.Database;
 using System;
 using System.Collections.Generic;

@@ -6,7 +6,6 @@ using System.Data.Entity;
 using System.Linq;
 using Lorviren.Cloud.Models;
 using Lorviren.Cloud.Web.Server.Extensions;
-using Lorviren.Cloud.Models.Calypso;
 using Lorviren.Cloud.Web.Server.Network;
 using Lorviren.Cloud.Enums;
 

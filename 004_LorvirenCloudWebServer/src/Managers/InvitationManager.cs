@@ -4,8 +4,6 @@ using System.Linq;
 using Day = DDay.iCal;
 using Lorviren.Cloud.Models;
 using Lorviren.Cloud.Enums;
-using Lorviren.Cloud.Logic;
-using Lorviren.Cloud.Web.Models;
 using Lorviren.Cloud.Web.I18n;
 using Lorviren.Cloud.Web.Server.Database;
 using Lorviren.Cloud.Web.Server.Network;
@@ -160,7 +158,7 @@ namespace Lorviren.Cloud.Web.Server.Managers
 						contact = new Contact ()
 						{
 							DisplayName = invitedUserDisplayName,
-							ContactType = ContactType.User,
+							ContactType = ContactType.Personal,
 							OwnerUserId = invitingUser.Id,
 							ContactDetails = new List<ContactDetail> 
 							{ 

@@ -4,7 +4,6 @@ using System.Threading;
 using Lorviren.Cloud.Attributes;
 using Lorviren.Cloud.Enums;
 using Lorviren.Cloud.Models;
-using Lorviren.Cloud.Requests;
 using Newtonsoft.Json;
 using PushSharp;
 using PushSharp.Android;

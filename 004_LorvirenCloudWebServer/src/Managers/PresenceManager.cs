@@ -27,14 +27,14 @@ namespace Lorviren.Cloud.Web.Server.Managers
 
         /// <summary>
         /// No bound clients means Offline; any client subscribed to a channel containing
-        /// "videoconference" makes the user Busy, otherwise Online.
+        /// "videoconference" makes the user Busy, otherwise Active.
         /// </summary>
         public static Presence GetPresence(ClientReference[] clients)
         {
             Presence result = Presence.Offline;
             if (clients != null && clients.Count() > 0)
             {
-                result = clients.Any(r => r.Subscriptions.Any(sub => sub.Channel.Contains("videoconference"))) ? Presence.Busy : Presence.Online;
+                result = clients.Any(r => r.Subscriptions.Any(sub => sub.Channel.Contains("videoconference"))) ? Presence.Busy : Presence.Active;
             }
             return result;
         }

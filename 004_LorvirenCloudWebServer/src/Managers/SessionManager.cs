@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using Lorviren.Cloud.Models;
-using Lorviren.Cloud.Web.Core.Services;
 using Lorviren.Cloud.Web.Server.Database;
 using Lorviren.Cloud.Web.Helpers;
 using Lorviren.Cloud.Web.I18n;

@@ -2,8 +2,6 @@ using com.google.i18n.phonenumbers;
 using FM;
 using HtmlAgilityPack;
 using Lorviren.Cloud.Enums;
-using Lorviren.Cloud.Helpers;
-using Lorviren.Cloud.Interfaces;
 using Lorviren.Cloud.Models;
 using Lorviren.Cloud.Models.Binding;
 using Lorviren.Cloud.Web.Server.Database;
@@ -182,7 +180,7 @@ namespace Lorviren.Cloud.Web.Server.Managers
         {
             var contacts = ContactManager.GetPersonalContacts(userId);
             List<string> emails = new List<string>();
-            foreach (var contact in contacts.Where(c => c.ContactType == ContactType.User))
+            foreach (var contact in contacts.Where(c => c.ContactType == ContactType.Personal))
             {
                 if (contact.ContactDetails != null)
                 {
@@ -1083,7 +1081,7 @@ namespace Lorviren.Cloud.Web.Server.Managers
         {
             using (var dbContext = new LorvirenDb())
             {
-                var presence = Presence.offline;
+                var presence = Presence.Offline;
                 var devices = dbContext.Devices.Where(device => device.UserId == userId && device.IsDeleted == false);
                 if (devices.Count() > 0)
                 {
@@ -1124,7 +1122,7 @@ namespace Lorviren.Cloud.Web.Server.Managers
                 {
                     return user.Presence;
                 }
-                return Presence.offline;
+                return Presence.Offline;
             }
         }
 
@@ -1140,15 +1138,15 @@ namespace Lorviren.Cloud.Web.Server.Managers
             {
                 return 0;
             }
-            if (left == Presence.offline
-                || (left == Presence.away && (right == Presence.busy || right == Presence.available))
-                || (left == Presence.busy && right == Presence.available))
+            if (left == Presence.Offline
+                || (left == Presence.Idle && (right == Presence.Busy || right == Presence.Active))
+                || (left == Presence.Busy && right == Presence.Active))
             {
                 return 1;
             }
-            if ((left == Presence.away && right == Presence.offline)
-                || (left == Presence.busy && (right == Presence.offline || right == Presence.away))
-                || left == Presence.available)
+            if ((left == Presence.Idle && right == Presence.Offline)
+                || (left == Presence.Busy && (right == Presence.Offline || right == Presence.Idle))
+                || left == Presence.Active)
             {
                 return -1;
             }

@@ -12,7 +12,7 @@ namespace Lorviren.Cloud.Web.Server.Migrations
     using Lorviren.Cloud.Enums;
     using Lorviren.Cloud.Web.Server.Managers;
 
-    public sealed class Configuration : DbMigrationsConfiguration<Database.LorvirenDb>
+    public sealed class Configuration : DbMigrationsConfiguration<LorvirenDb>
     {
         public Configuration()
         {

@@ -7,7 +7,9 @@ namespace Lorviren.Cloud.Models.UserNotifications
     ZOOM,
     PAN,
     DRAW,
-    CLEAR
+    CLEAR,
+    NewPic,
+    FlushImg
   }
 
   /// <summary>
