@@ -23,9 +23,10 @@ namespace Lorviren.Cloud.Web.Site
 
             try
             {
+                InternalChatFile.RootFolder = Lorviren.Cloud.Web.Server.WebUtilities.GetRootAppDataPath();
                 Lorviren.Cloud.Web.Serialization.SerializationSettings.Initialize();
                 Database.SetInitializer(
-                    new MigrateDatabaseToLatestVersion<LorvirenDb, Configuration>());
+                    new MigrateDatabaseToLatestVersion<LorvirenDb, Lorviren.Cloud.Web.Server.Migrations.Configuration>());
                 ConfigManager.Instance.SetCompanySubdomainMap(CompanyManager.GetCompanySubdomainMap());
             }
             catch(Exception ex)

@@ -5,7 +5,6 @@ namespace Lorviren.Cloud.Web.Site
     using System.Security.Cryptography;
     using System.Web;
     using Lorviren.Cloud.Models;
-    using Lorviren.Cloud.Web.Core;
     using Lorviren.Cloud.Web.Server;
     using Lorviren.Cloud.Web.Server.Managers;
     using Newtonsoft.Json;

@@ -312,7 +312,7 @@ namespace Lorviren.Cloud.Web.Server.Managers
                         .GetProperties();
                     foreach (var property in properties)
                     {
-                        var isReadOnly = property.GetCustomAttribute<System.ComponentModel.ReadOnlyAttribute>()?.IsReadOnly;
+                        var isReadOnly = property.GetCustomAttribute<Lorviren.Cloud.Attributes.ReadOnlyAttribute>()?.IsReadOnly;
                         if (isReadOnly == true)
                         {
                             continue;
@@ -397,7 +397,7 @@ namespace Lorviren.Cloud.Web.Server.Managers
                     var properties = entity.GetType().GetProperties().Where(x => specifiedProperties.Contains(x.Name));
                     foreach (var property in properties)
                     {
-                        var attribute = property.GetCustomAttribute<System.ComponentModel.ReadOnlyAttribute>();
+                        var attribute = property.GetCustomAttribute<Lorviren.Cloud.Attributes.ReadOnlyAttribute>();
                         if (attribute != null && attribute.IsReadOnly)
                         {
                             continue;

@@ -23,7 +23,7 @@ namespace Lorviren.Cloud.Web.Server.Managers
 			try
 			{
 				// The key is appended to the path as given, without URL encoding.
-				HttpWebRequest request = (HttpWebRequest)WebRequest.Create("https://licensing.example/rest.ashx/license/" + key);
+				HttpWebRequest request = (HttpWebRequest)WebRequest.Create(System.Configuration.ConfigurationManager.AppSettings["licenseServer"] + "/rest.ashx/license/" + key);
 				var response = (HttpWebResponse)request.GetResponse();
 
 				using (StreamReader reader = new StreamReader(response.GetResponseStream()))

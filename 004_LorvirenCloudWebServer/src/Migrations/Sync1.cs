@@ -14,6 +14,7 @@ namespace Lorviren.Cloud.Web.Server.Migrations {
                             Latitude = c.Int(nullable: false),
                             Longitude = c.Int(nullable: false),
                             Floor = c.Int(nullable: false),
+                            Direction = c.Int(),
                             Accuracy = c.String(unicode: false),
                             Distance = c.String(unicode: false),
                             Date = c.DateTime(precision: 0),
