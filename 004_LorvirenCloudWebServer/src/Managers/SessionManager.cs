@@ -92,7 +92,7 @@ namespace Lorviren.Cloud.Web.Server.Managers
                 session.SessionCode = GenerateSessionId(userId);
                 session.UserId = userId;
                 session.CompanyId = UserManager.GetUser(userId).CompanyId;
-                if (startTime != null && startTime > DateTime.Now)
+                if (startTime != null && startTime > DateTime.UtcNow)
                 {
                     session.StartTime = startTime;
                 }

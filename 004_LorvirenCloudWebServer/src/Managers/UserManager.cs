@@ -817,6 +817,8 @@ namespace Lorviren.Cloud.Web.Server.Managers
 
                 dbContext.GlassConfigurations.Add(setup);                
                 dbContext.SaveChanges();
+                if (dev != null) dev.PendingSetup = setup.Id;
+                dbContext.SaveChanges();
             }
         }
 
@@ -864,7 +866,7 @@ namespace Lorviren.Cloud.Web.Server.Managers
                 else
                 { //Some other device type
                   // is our device any of the devices with the same unique Id, if has no uniqueId then just match notificationToken
-                    devicesFound = dbContext.Devices.Where(device => device.UniqueId == newDevice.UniqueId || ((device.UniqueId == null || device.UniqueId.Trim() == String.Empty)
+                    devicesFound = dbContext.Devices.Where(device => (newDevice.UniqueId != null && newDevice.UniqueId.Trim() != String.Empty && device.UniqueId == newDevice.UniqueId) || ((device.UniqueId == null || device.UniqueId.Trim() == String.Empty)
                        && device.NotificationToken == newDevice.NotificationToken));
                     foreach (Lorviren.Cloud.Models.Device device in devicesFound)
                     {

@@ -63,6 +63,10 @@ namespace Lorviren.Cloud.Web.Server.Network
             // With no host given, the client takes its host, port and credentials from the
             // application's mail settings in configuration.
             SmtpClient mailClient = new SmtpClient();
+            // Mono's SmtpClient reads only the network settings there; the delivery method and pickup folder are set here.
+            var settings = (System.Net.Configuration.SmtpSection)System.Configuration.ConfigurationManager.GetSection("system.net/mailSettings/smtp");
+            mailClient.DeliveryMethod = settings.DeliveryMethod;
+            mailClient.PickupDirectoryLocation = settings.SpecifiedPickupDirectory.PickupDirectoryLocation;
             // The value is in milliseconds: 50000 means 50 seconds.
             mailClient.Timeout = 50000;
             try

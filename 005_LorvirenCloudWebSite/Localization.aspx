@@ -1,0 +1,1 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="Lorviren.Cloud.Web.Site.Localization" %>

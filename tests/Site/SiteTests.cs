@@ -1,0 +1,152 @@
+using System;
+using System.Data.Entity.Migrations.Infrastructure;
+using System.Linq;
+using Lorviren.Cloud.Web.Server.Database;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace Lorviren.Tests.Site
+{
+    [Collection("Site")]
+    public class SiteTests
+    {
+        private readonly SiteFixture site;
+
+        public SiteTests(SiteFixture site)
+        {
+            this.site = site;
+        }
+
+        [Fact]
+        public void W1_StartMigratesAndSeedsTheEmptyDatabase()
+        {
+            var latest = typeof(LorvirenDb).Assembly.GetTypes()
+                .Where(t => typeof(IMigrationMetadata).IsAssignableFrom(t) && !t.IsAbstract)
+                .Select(t => ((IMigrationMetadata)Activator.CreateInstance(t)).Id).OrderBy(id => id, StringComparer.Ordinal).Last();
+            Assert.Equal(latest, site.Sql("SELECT MigrationId FROM __MigrationHistory ORDER BY MigrationId DESC LIMIT 1"));
+            Assert.Equal(1L, site.Sql("SELECT COUNT(*) FROM Users WHERE Username='admin@lorviren.example'"));
+            Assert.Equal(4L, site.Sql("SELECT COUNT(*) FROM Products"));
+            Assert.Equal("ext-all-gray", site.Sql("SELECT ThemeName FROM Hosts LIMIT 1"));
+            Assert.NotEqual(0L, site.Sql("SELECT COUNT(*) FROM GlassSetups"));
+        }
+
+        [Fact]
+        public void W2_TheCookieAndCompanyHeaderMakeTheIdentity()
+        {
+            site.Sql("UPDATE Users SET Language='pt-BR' WHERE Username='kathrineeaton@example.com'");
+            var cookie = site.SignIn("kathrineeaton@example.com");
+
+            var config = JObject.Parse(SiteFixture.UIConfig(site.Request("/Map.aspx", cookie: cookie, company: "mw").Body));
+
+            Assert.Equal("pt-BR", (string)config["UserCulture"]["Name"]);
+            Assert.Equal("mw", (string)config["CompanyContext"]["Subdomain"]);
+        }
+
+        [Fact]
+        public void W3_LoginRendersRedirectsAndSendsCompaniesToTheirAuthSource()
+        {
+            var get = site.Request("/Login.aspx");
+            Assert.Contains("window.LorvirenCloud.UIConfig = {", get.Body);
+            Assert.Contains("href=\"/scripts/ext-4.2.2.1144/resources/css/ext-all-gray.css\"", get.Body);
+            Assert.Contains(".ASPXAUTH=Logout", get.Cookies);
+
+            var post = site.Request("/Login.aspx", host: "mw.localhost", body: "Redirect=/Map.aspx");
+            Assert.Equal(302, post.Status);
+            Assert.Equal("http://mw.localhost:" + site.Port + "/Map.aspx", post.Location);
+
+            site.Sql("INSERT INTO SupportServers (CompanyId, ServerType, Name, IsDeleted) SELECT Id, 0, 'sso', 0 FROM Companies WHERE Subdomain='alpha-cloud';"
+                + " UPDATE Companies SET PrimaryAuthSourceId=LAST_INSERT_ID() WHERE Subdomain='alpha-cloud'");
+            var external = site.Request("/Login.aspx", host: "alpha-cloud.localhost");
+            Assert.Equal("http://beta-api.localhost/rest.ashx/oauth/externallogin", external.Location);
+            Assert.Contains("X-Lorviren-Company=alpha-cloud", external.Cookies);
+        }
+
+        [Fact]
+        public void W4_DefaultShowsAnonymousOrTheSignedInConfig()
+        {
+            var anonymous = site.Request("/Default.aspx");
+            Assert.Contains("window.LorvirenCloudAuthenticated=false;", anonymous.Body);
+            Assert.Contains("href=\"/scripts/ext-4.2.2.1144/resources/css/ext-all-gray.css\"", anonymous.Body);
+
+            var signedIn = site.Request("/Default.aspx", cookie: site.SignIn("leahbowers@example.com")).Body;
+            Assert.DoesNotContain("LorvirenCloudAuthenticated", signedIn);
+            Assert.Equal("en-US", (string)JObject.Parse(SiteFixture.UIConfig(signedIn))["UserCulture"]["Name"]);
+        }
+
+        [Fact]
+        public void W5_ShellPagesCarryTheUIConfig()
+        {
+            foreach (var page in new[] { "Signup", "Create", "CreateExternal", "Join", "GlassSetup", "Map", "ChatPage", "ChatPage2", "ResetMobile" })
+            {
+                var body = site.Request("/" + page + ".aspx").Body;
+                Assert.Contains("collage", (string)JObject.Parse(SiteFixture.UIConfig(body))["AvailableModules"][0]);
+                Assert.Equal(page != "Signup" && page != "Map" && page != "ChatPage" && page != "ChatPage2", body.Contains("resources/css/ext-all-gray.css"));
+            }
+        }
+
+        [Fact]
+        public void W6_VerifySignsATemporaryUserInOrSendsToLogin()
+        {
+            var code = site.EmailCode("audraroberson@example.com", true);
+            var page = site.Request("/Verify.aspx?Code=" + Uri.EscapeDataString(code));
+            Assert.Equal("/Default.aspx", page.Location);
+            Assert.Contains(".ASPXAUTH=", page.Cookies);
+            Assert.Equal(0, Convert.ToInt32(site.Sql("SELECT Temporary FROM Users WHERE Username='audraroberson@example.com'")));
+
+            Assert.Equal("/Login.aspx", site.Request("/Verify.aspx?Code=" + Uri.EscapeDataString(code)).Location);
+            Assert.Equal("/Login.aspx", site.Request("/Verify.aspx?Code=bad").Location);
+        }
+
+        [Fact]
+        public void W7_ClaimHandsTheDecodedCodeToTheScript()
+        {
+            var id = site.Sql("SELECT Id FROM Users WHERE Username='elviasargent@example.com'");
+            var code = site.EmailCode("elviasargent@example.com", true);
+            var body = site.Request("/Claim.aspx?Code=" + Uri.EscapeDataString(code) + "&SessionId=12&SessionCode=xyz").Body;
+            Assert.Contains("window.MWDecodedEmail='elviasargent@example.com'; window.MWCode='" + code + "'; window.MWSessionId='12'; window.MWUserId='" + id + "'; window.MWSessionId='xyz'", body);
+
+            Assert.Contains("window.MWError=", site.Request("/Claim.aspx?Code=bad").Body);
+        }
+
+        [Fact]
+        public void W8_ResetAndForgotPasswordDecodeTheCode()
+        {
+            var id = site.Sql("SELECT Id FROM Users WHERE Username='biancaleach@example.com'");
+            foreach (var page in new[] { "/Reset.aspx", "/ForgotPassword.aspx" })
+            {
+                var code = site.EmailCode("biancaleach@example.com", false);
+                Assert.Contains("window.MWDecodedEmail='biancaleach@example.com'; window.MWCode='" + code + "'; window.MWUserId='" + id + "'",
+                    site.Request(page + "?Code=" + Uri.EscapeDataString(code)).Body);
+
+                code = site.EmailCode("biancaleach@example.com", true);
+                Assert.Equal("/Claim.aspx?Code=" + code, site.Request(page + "?Code=" + Uri.EscapeDataString(code)).Location);
+
+                Assert.Contains("window.MWError=", site.Request(page + "?Code=bad").Body);
+            }
+        }
+
+        [Fact]
+        public void W9_GenerateCodeReturnsAQrImageOrAnError()
+        {
+            var page = site.Request("/GenerateCode.aspx", body: "{\"session\":42}");
+            var data = (string)JObject.Parse(page.Body)["data"];
+            var image = Convert.FromBase64String(data.Substring("data:image/gif;base64,".Length));
+            Assert.Equal("BM", System.Text.Encoding.ASCII.GetString(image, 0, 2));
+            Assert.Equal(600, BitConverter.ToInt32(image, 18));
+
+            var noise = new byte[4000];
+            new Random(1).NextBytes(noise);
+            var tooBig = site.Request("/GenerateCode.aspx", body: "{\"x\":\"" + Convert.ToBase64String(noise) + "\"}");
+            Assert.NotNull(JObject.Parse(tooBig.Body)["error"]);
+        }
+
+        [Fact]
+        public void W10_LocalizationServesTheCultureFileOrTheDefault()
+        {
+            var pt = site.Request("/Localization.aspx?culture=pt-BR");
+            Assert.StartsWith("application/json", pt.ContentType);
+            Assert.Equal("Entrar", (string)JObject.Parse(pt.Body)["login_title"]);
+            Assert.Equal("Sign in", (string)JObject.Parse(site.Request("/Localization.aspx?culture=xx-YY").Body)["login_title"]);
+        }
+    }
+}
