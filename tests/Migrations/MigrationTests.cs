@@ -32,6 +32,7 @@ namespace Lorviren.Tests.Migrations
         public void EveryMigrationTargetIsTheCurrentModel()
         {
             XDocument model;
+            TestDatabase.Ensure();
             using (var db = new LorvirenDb())
             using (var edmx = new MemoryStream())
             {

@@ -22,6 +22,8 @@ namespace Lorviren.Tools.MigrationTargets
         {
             var path = args.Length > 0 ? args[0] : Path.Combine(AppDomain.CurrentDomain.BaseDirectory,
                 "../../../../../004_LorvirenCloudWebServer/src/Migrations/MigrationTargets.resources");
+            // The model alone is written: no database is initialised or touched.
+            System.Data.Entity.Database.SetInitializer<LorvirenDb>(null);
             string target;
             using (var db = new LorvirenDb())
             using (var edmx = new MemoryStream())

@@ -20,14 +20,17 @@ namespace Lorviren.Cloud.Attributes
 		}
 
 		/// <summary>
-		/// Only properties declared on the entity's own type are used, and inherited ones are
-		/// skipped. The kind is set and the clock value is unchanged.
+		/// Only properties declared on the entity's own type are used (for an EF lazy-loading proxy,
+		/// the entity class it derives from), and inherited ones are skipped. The kind is set and the
+		/// clock value is unchanged.
 		/// </summary>
 		public static void Apply(object entity)
 		{
 			if (entity == null) return;
 
-			var dateTimes = entity.GetType().GetTypeInfo().DeclaredProperties
+			var type = entity.GetType();
+			if (type.Namespace == "System.Data.Entity.DynamicProxies") type = type.BaseType;
+			var dateTimes = type.GetTypeInfo().DeclaredProperties
 				.Where(x => x.PropertyType == typeof(DateTime) || x.PropertyType == typeof(DateTime?));
 
 			foreach (var dt in dateTimes)

@@ -12,12 +12,11 @@ namespace Lorviren.Cloud.Models
     public class Session : BaseModel
     {
         /// <summary>
-        /// Uses local DateTime.Now, while StartTime is marked UTC, so the comparison mixes clock
-        /// kinds when the machine is not on UTC.
+        /// In UTC, as StartTime is stored.
         /// </summary>
         public static DateTime ScheduledSessionActivitionTime()
         {
-            return DateTime.Now.AddMinutes(5);
+            return DateTime.UtcNow.AddMinutes(5);
         }
 
         public Int32 UserId { get; set; }

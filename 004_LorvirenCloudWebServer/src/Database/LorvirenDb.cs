@@ -79,6 +79,10 @@ namespace Lorviren.Cloud.Web.Server.Database
                 .WithMany()
                 .HasForeignKey(c => c.PrimaryAuthSourceId);
 
+            // Coordinates keep the six decimals their columns have since the LocationUpdates migration.
+            modelBuilder.Entity<Location>().Property(l => l.Latitude).HasPrecision(18, 6);
+            modelBuilder.Entity<Location>().Property(l => l.Longitude).HasPrecision(18, 6);
+
             base.OnModelCreating(modelBuilder);
         }
 

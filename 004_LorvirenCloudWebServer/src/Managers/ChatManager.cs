@@ -225,9 +225,9 @@ namespace Lorviren.Cloud.Web.Server.Managers
                             // No subscriber on the chat's channel: the first pass only stamps a
                             // deadline of 1.25 times the server timeout (e.g. 60000 ms gives 75000
                             // ms), so a client that is briefly reconnecting is not ended at once.
-                            chatRequest.ExpireAt = DateTime.Now.AddMilliseconds(Config.Current.Server.Timeout * 1.25);
+                            chatRequest.ExpireAt = DateTime.UtcNow.AddMilliseconds(Config.Current.Server.Timeout * 1.25);
                         }
-                        else if(chatRequest.ExpireAt < DateTime.Now)
+                        else if(chatRequest.ExpireAt < DateTime.UtcNow)
                         {
                             chatRequest.IsHandled = true;
                             chatRequest.Chat.IsEnded = true;

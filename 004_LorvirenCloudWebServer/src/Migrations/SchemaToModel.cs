@@ -9,8 +9,7 @@ namespace Lorviren.Cloud.Web.Server.Migrations
     /// (CreatedOn, ModifiedOn, CreatedBy, ModifiedBy, IsDeleted) where a table lacks them, the columns the entities
     /// gained, the ones they no longer have, Companies.GovIdFormat and the audit names made optional, and
     /// InternalChatMessages.InternalChatFileId. Kept as they are: the bounded lengths that the unique indexes
-    /// UQ_Username, UQ_MobileResetCode, UQ_Subdomain and UQ_TwilioPhoneNumber need, and the decimal(18,6) of
-    /// Locations.Latitude/Longitude.
+    /// UQ_Username, UQ_MobileResetCode, UQ_Subdomain and UQ_TwilioPhoneNumber need.
     /// </summary>
     public sealed class SchemaToModel : DbMigration, IMigrationMetadata
     {
