@@ -6,6 +6,8 @@ command -v mono >/dev/null || need+=(mono-complete)
 command -v mariadbd >/dev/null || need+=(mariadb-server)
 command -v nginx >/dev/null || need+=(nginx-light)
 command -v fastcgi-mono-server4 >/dev/null || need+=(mono-fastcgi-server4)
+command -v openssl >/dev/null || need+=(openssl)
+command -v curl >/dev/null || need+=(curl)
 if [ ${#need[@]} -gt 0 ]; then
   SUDO=; [ "$(id -u)" = 0 ] || SUDO=sudo
   $SUDO apt-get update -q

@@ -29,7 +29,6 @@ namespace Lorviren.Tests.Messaging
         {
             TestDatabase.Ensure();
             SerializationSettings.Initialize();
-            KeepAppConfig();
             var company = new Company { Name = "Messaging " + id, Subdomain = "m" + id };
             var users = names.Select(n => new User { Username = n.ToLower() + "@" + id + ".example", DisplayName = n, Company = company }).ToArray();
             using (var db = new LorvirenDb())
@@ -38,22 +37,6 @@ namespace Lorviren.Tests.Messaging
                 db.SaveChanges();
             }
             return users;
-        }
-
-        /// <summary>
-        /// Under Mono the first HttpUtility encoding (InvitationManager, ChatManager) starts System.Web's runtime, which
-        /// swaps ConfigurationManager over to a web configuration that, outside a host, has none of the test
-        /// App.config (no pickup folder: mail fails). The runtime is started here once and the App.config reader put
-        /// back; the swap is made only once.
-        /// </summary>
-        private static void KeepAppConfig()
-        {
-            HttpUtility.HtmlEncode("");
-            var manager = typeof(ConfigurationManager);
-            var system = manager.GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-            var client = manager.Assembly.GetType("System.Configuration.ClientConfigurationSystem");
-            if (system.GetType() != client)
-                manager.GetMethod("ChangeConfigurationSystem", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new[] { Activator.CreateInstance(client, true) });
         }
 
         /// <summary>The user as the site's sign-in leaves it on the request thread.</summary>
