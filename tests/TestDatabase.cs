@@ -2,8 +2,6 @@ using System;
 using System.Data.Entity;
 using System.IO;
 using System.Net.Configuration;
-using System.Reflection;
-using System.Web;
 using ConfigurationManager = System.Configuration.ConfigurationManager;
 using Lorviren.Cloud.Web.Server.Database;
 using Lorviren.Cloud.Web.Server.Migrations;
@@ -22,7 +20,6 @@ namespace Lorviren.Tests
     {
         private static readonly Lazy<bool> Ready = new Lazy<bool>(() =>
         {
-            KeepAppConfig();
             Directory.CreateDirectory(MailFolder);
             // A database left by an earlier run is dropped without being checked against the model first.
             Database.SetInitializer<LorvirenDb>(null);
@@ -41,22 +38,6 @@ namespace Lorviren.Tests
         public static void Ensure()
         {
             var ready = Ready.Value;
-        }
-
-        /// <summary>
-        /// Under Mono the first HttpUtility encoding (InvitationManager, ChatManager) starts System.Web's runtime, which
-        /// swaps ConfigurationManager over to a web configuration that, outside a host, has none of the test
-        /// App.config (no pickup folder: mail fails). The runtime is started here once and the App.config reader put
-        /// back; the swap is made only once.
-        /// </summary>
-        private static void KeepAppConfig()
-        {
-            HttpUtility.HtmlEncode("");
-            var manager = typeof(ConfigurationManager);
-            var system = manager.GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-            var client = manager.Assembly.GetType("System.Configuration.ClientConfigurationSystem");
-            if (system.GetType() != client)
-                manager.GetMethod("ChangeConfigurationSystem", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new[] { Activator.CreateInstance(client, true) });
         }
 
         /// <summary>The pickup folder that System.Net.Mail writes each mail to (tests/App.config).</summary>
