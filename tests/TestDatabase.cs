@@ -2,6 +2,8 @@ using System;
 using System.Data.Entity;
 using System.IO;
 using System.Net.Configuration;
+using System.Reflection;
+using ConfigurationElement = System.Configuration.ConfigurationElement;
 using ConfigurationManager = System.Configuration.ConfigurationManager;
 using Lorviren.Cloud.Web.Server.Database;
 using Lorviren.Cloud.Web.Server.Migrations;
@@ -38,6 +40,19 @@ namespace Lorviren.Tests
         public static void Ensure()
         {
             var ready = Ready.Value;
+        }
+
+        /// <summary>Points the configured "LorvirenDb" connection string (read-only once loaded), which new LorvirenDb()
+        /// uses, at another database; returns the one it replaced.</summary>
+        public static string UseConnectionString(string value)
+        {
+            var settings = ConfigurationManager.ConnectionStrings["LorvirenDb"];
+            var original = settings.ConnectionString;
+            var readOnly = typeof(ConfigurationElement).GetField("readOnly", BindingFlags.NonPublic | BindingFlags.Instance)
+                ?? typeof(ConfigurationElement).GetField("_bReadOnly", BindingFlags.NonPublic | BindingFlags.Instance);
+            readOnly.SetValue(settings, false);
+            settings.ConnectionString = value;
+            return original;
         }
 
         /// <summary>The pickup folder that System.Net.Mail writes each mail to (tests/App.config).</summary>

@@ -27,7 +27,7 @@ namespace Lorviren.Cloud.Web.Site
                     {
                         string sessionId = Request.QueryString["SessionId"];
                         string sessionCode = Request.QueryString["SessionCode"];
-                        this.js.Text += string.Format("window.MWDecodedEmail='{0}'; window.MWCode='{1}'; window.MWSessionId='{2}'; window.MWUserId='{3}'; window.MWSessionId='{4}'",
+                        this.js.Text += string.Format("window.MWDecodedEmail='{0}'; window.MWCode='{1}'; window.MWSessionId='{2}'; window.MWUserId='{3}'; window.MWSessionCode='{4}'",
                             HttpUtility.JavaScriptStringEncode(user.Username), HttpUtility.JavaScriptStringEncode(code), HttpUtility.JavaScriptStringEncode(sessionId), user.Id, HttpUtility.JavaScriptStringEncode(sessionCode));
                     }
                     else

@@ -1,5 +1,4 @@
 using System;
-using ConfigurationElement = System.Configuration.ConfigurationElement;
 using ConfigurationManager = System.Configuration.ConfigurationManager;
 using System.Data.Entity;
 using System.Data.Entity.Infrastructure;
@@ -53,11 +52,11 @@ namespace Lorviren.Tests.Migrations
         [Fact]
         public void MigrationsBringAnEmptyDatabaseToTheModelAndSeedItOnce()
         {
-            var original = ConfigurationManager.ConnectionStrings["LorvirenDb"].ConnectionString;
-            var server = new MySqlConnectionStringBuilder(original) { Database = "" }.ConnectionString;
-            var fresh = new MySqlConnectionStringBuilder(original) { Database = "lorviren_migrations_" + Guid.NewGuid().ToString("N").Substring(0, 8) };
+            var configured = ConfigurationManager.ConnectionStrings["LorvirenDb"].ConnectionString;
+            var server = new MySqlConnectionStringBuilder(configured) { Database = "" }.ConnectionString;
+            var fresh = new MySqlConnectionStringBuilder(configured) { Database = "lorviren_migrations_" + Guid.NewGuid().ToString("N").Substring(0, 8) };
             Execute(server, "CREATE DATABASE `" + fresh.Database + "`");
-            SetConnectionString(fresh.ConnectionString);
+            var original = TestDatabase.UseConnectionString(fresh.ConnectionString);
             try
             {
                 using (var db = new LorvirenDb()) new MigrateDatabaseToLatestVersion<LorvirenDb, Configuration>().InitializeDatabase(db);
@@ -83,7 +82,7 @@ namespace Lorviren.Tests.Migrations
             }
             finally
             {
-                SetConnectionString(original);
+                TestDatabase.UseConnectionString(original);
                 Execute(server, "DROP DATABASE IF EXISTS `" + fresh.Database + "`");
             }
         }
@@ -104,16 +103,6 @@ namespace Lorviren.Tests.Migrations
                 connection.Open();
                 command.ExecuteNonQuery();
             }
-        }
-
-        /// <summary>Sets the configured connection string (read-only once loaded) that new LorvirenDb() uses.</summary>
-        private static void SetConnectionString(string value)
-        {
-            var settings = ConfigurationManager.ConnectionStrings["LorvirenDb"];
-            var readOnly = typeof(ConfigurationElement).GetField("readOnly", BindingFlags.NonPublic | BindingFlags.Instance)
-                ?? typeof(ConfigurationElement).GetField("_bReadOnly", BindingFlags.NonPublic | BindingFlags.Instance);
-            readOnly.SetValue(settings, false);
-            settings.ConnectionString = value;
         }
     }
 }

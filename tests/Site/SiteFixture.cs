@@ -7,6 +7,10 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Text.RegularExpressions;
+using System.Security.Principal;
+using System.Threading;
+using Lorviren.Cloud.Models.Binding;
+using Lorviren.Cloud.Web;
 using Lorviren.Cloud.Models;
 using Lorviren.Cloud.Web.Server.Managers;
 using MySql.Data.MySqlClient;
@@ -127,6 +131,36 @@ namespace Lorviren.Tests.Site
         {
             Sql("UPDATE Users SET Temporary=" + (temporary ? 1 : 0) + " WHERE Username='" + username + "'");
             return UserManager.GetEmailCode(new User { Username = username }, DateTime.UtcNow);
+        }
+
+        /// <summary>
+        /// Makes an account call of the server (as the REST API does) on the site's database, and returns the code of
+        /// the link to page in the mail it sent to username (the pickup folder of tests/App.config).
+        /// </summary>
+        public string MailedCode(string username, string page, Action send)
+        {
+            Directory.CreateDirectory(TestDatabase.MailFolder);
+            Thread.CurrentPrincipal = new GenericPrincipal(new MWIdentity(), new string[0]);
+            var original = TestDatabase.UseConnectionString(new MySqlConnectionStringBuilder(
+                System.Configuration.ConfigurationManager.ConnectionStrings["LorvirenDb"].ConnectionString) { Database = Database }.ConnectionString);
+            try
+            {
+                send();
+            }
+            finally
+            {
+                TestDatabase.UseConnectionString(original);
+            }
+            var mail = Directory.GetFiles(TestDatabase.MailFolder, "*.eml").OrderBy(File.GetLastWriteTimeUtc).Select(File.ReadAllText)
+                .Last(m => Regex.IsMatch(m, "^To: " + Regex.Escape(username) + "\r?$", RegexOptions.Multiline));
+            return Regex.Match(mail, "/" + page + @"\.aspx\?Code=([A-Za-z0-9_-]+)").Groups[1].Value;
+        }
+
+        /// <summary>A new temporary user of the site's "mw" company, registered with the mail that asks to verify it; its code.</summary>
+        public string Register(string username)
+        {
+            return MailedCode(username, "Verify", () => UserManager.RegisterUser(null, new RegisterModel { Username = username, DisplayName = "New User",
+                Subdomain = "mw", Password = "new-password", ConfirmPassword = "new-password", SendClaimAccountEmail = true }));
         }
 
         /// <summary>Signs a seeded user in through Verify.aspx; the forms cookie it sets.</summary>

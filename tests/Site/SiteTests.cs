@@ -1,7 +1,9 @@
 using System;
 using System.Data.Entity.Migrations.Infrastructure;
 using System.Linq;
+using Lorviren.Cloud.Models.Binding;
 using Lorviren.Cloud.Web.Server.Database;
+using Lorviren.Cloud.Web.Server.Managers;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -87,23 +89,25 @@ namespace Lorviren.Tests.Site
         [Fact]
         public void W6_VerifySignsATemporaryUserInOrSendsToLogin()
         {
-            var code = site.EmailCode("audraroberson@example.com", true);
-            var page = site.Request("/Verify.aspx?Code=" + Uri.EscapeDataString(code));
+            var username = "verify" + Guid.NewGuid().ToString("N").Substring(0, 8) + "@example.com";
+            var code = site.Register(username);
+            var page = site.Request("/Verify.aspx?Code=" + code);
             Assert.Equal("/Default.aspx", page.Location);
             Assert.Contains(".ASPXAUTH=", page.Cookies);
-            Assert.Equal(0, Convert.ToInt32(site.Sql("SELECT Temporary FROM Users WHERE Username='audraroberson@example.com'")));
+            Assert.Equal(0, Convert.ToInt32(site.Sql("SELECT Temporary FROM Users WHERE Username='" + username + "'")));
 
-            Assert.Equal("/Login.aspx", site.Request("/Verify.aspx?Code=" + Uri.EscapeDataString(code)).Location);
+            Assert.Equal("/Login.aspx", site.Request("/Verify.aspx?Code=" + code).Location);
             Assert.Equal("/Login.aspx", site.Request("/Verify.aspx?Code=bad").Location);
         }
 
         [Fact]
         public void W7_ClaimHandsTheDecodedCodeToTheScript()
         {
-            var id = site.Sql("SELECT Id FROM Users WHERE Username='elviasargent@example.com'");
-            var code = site.EmailCode("elviasargent@example.com", true);
-            var body = site.Request("/Claim.aspx?Code=" + Uri.EscapeDataString(code) + "&SessionId=12&SessionCode=xyz").Body;
-            Assert.Contains("window.MWDecodedEmail='elviasargent@example.com'; window.MWCode='" + code + "'; window.MWSessionId='12'; window.MWUserId='" + id + "'; window.MWSessionId='xyz'", body);
+            var username = "claim" + Guid.NewGuid().ToString("N").Substring(0, 8) + "@example.com";
+            var code = site.Register(username);
+            var id = site.Sql("SELECT Id FROM Users WHERE Username='" + username + "'");
+            var body = site.Request("/Claim.aspx?Code=" + code + "&SessionId=12&SessionCode=xyz").Body;
+            Assert.Contains("window.MWDecodedEmail='" + username + "'; window.MWCode='" + code + "'; window.MWSessionId='12'; window.MWUserId='" + id + "'; window.MWSessionCode='xyz'", body);
 
             Assert.Contains("window.MWError=", site.Request("/Claim.aspx?Code=bad").Body);
         }
@@ -112,14 +116,14 @@ namespace Lorviren.Tests.Site
         public void W8_ResetAndForgotPasswordDecodeTheCode()
         {
             var id = site.Sql("SELECT Id FROM Users WHERE Username='biancaleach@example.com'");
+            var temporaryCode = site.Register("reset" + Guid.NewGuid().ToString("N").Substring(0, 8) + "@example.com");
             foreach (var page in new[] { "/Reset.aspx", "/ForgotPassword.aspx" })
             {
-                var code = site.EmailCode("biancaleach@example.com", false);
+                var code = site.MailedCode("biancaleach@example.com", "Reset", () => UserManager.ResetUser(new ResetModel { Username = "biancaleach@example.com" }));
                 Assert.Contains("window.MWDecodedEmail='biancaleach@example.com'; window.MWCode='" + code + "'; window.MWUserId='" + id + "'",
-                    site.Request(page + "?Code=" + Uri.EscapeDataString(code)).Body);
+                    site.Request(page + "?Code=" + code).Body);
 
-                code = site.EmailCode("biancaleach@example.com", true);
-                Assert.Equal("/Claim.aspx?Code=" + code, site.Request(page + "?Code=" + Uri.EscapeDataString(code)).Location);
+                Assert.Equal("/Claim.aspx?Code=" + temporaryCode, site.Request(page + "?Code=" + temporaryCode).Location);
 
                 Assert.Contains("window.MWError=", site.Request(page + "?Code=bad").Body);
             }
