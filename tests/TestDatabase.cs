@@ -1,6 +1,7 @@
 using System;
 using System.Data.Entity;
 using System.IO;
+using System.Linq;
 using System.Net.Configuration;
 using System.Reflection;
 using ConfigurationElement = System.Configuration.ConfigurationElement;
@@ -53,6 +54,12 @@ namespace Lorviren.Tests
             readOnly.SetValue(settings, false);
             settings.ConnectionString = value;
             return original;
+        }
+
+        /// <summary>Every mail delivered to the pickup folder, oldest first.</summary>
+        public static string[] Mails()
+        {
+            return Directory.GetFiles(MailFolder, "*.eml").OrderBy(File.GetLastWriteTimeUtc).Select(File.ReadAllText).ToArray();
         }
 
         /// <summary>The pickup folder that System.Net.Mail writes each mail to (tests/App.config).</summary>

@@ -50,7 +50,7 @@ namespace Lorviren.Tests.Accounts
         /// <summary>The .eml files in the pickup folder sent to this address with this subject.</summary>
         public static List<string> Mails(string to, string subject)
         {
-            return Directory.GetFiles(TestDatabase.MailFolder, "*.eml").Select(File.ReadAllText)
+            return TestDatabase.Mails()
                 .Where(m => Regex.IsMatch(m, "^To: " + Regex.Escape(to) + "\r?$", RegexOptions.Multiline)
                          && Regex.IsMatch(m, "^Subject: " + Regex.Escape(subject) + "\r?$", RegexOptions.Multiline)).ToList();
         }

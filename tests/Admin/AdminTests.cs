@@ -243,7 +243,7 @@ namespace Lorviren.Tests.Admin
             SignupManager.SendStep2Email("myclinic", "sales@lorviren.example", owner, "en-US");
             SignupManager.SendStep3Email("myclinic", "sales@lorviren.example", owner, "en-US");
 
-            var mails = Directory.GetFiles(TestDatabase.MailFolder, "*.eml").Select(File.ReadAllText).Where(m => m.Contains(owner)).ToList();
+            var mails = TestDatabase.Mails().Where(m => m.Contains(owner)).ToList();
             Assert.Equal(3, mails.Count);
             Assert.All(mails, m => Assert.Contains("Cc: sales@lorviren.example", m));
             var first = mails.Single(m => m.Contains("Your practice is set up"));

@@ -48,7 +48,7 @@ namespace Lorviren.Tests.Messaging
         /// <summary>The mails sent to this address, as written to the pickup folder.</summary>
         public static string[] MailsTo(string address)
         {
-            return Directory.GetFiles(TestDatabase.MailFolder, "*.eml").Select(File.ReadAllText)
+            return TestDatabase.Mails()
                 .Where(m => Regex.IsMatch(m, "^To: .*" + Regex.Escape(address), RegexOptions.Multiline | RegexOptions.IgnoreCase)).ToArray();
         }
 

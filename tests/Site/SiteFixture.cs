@@ -151,7 +151,7 @@ namespace Lorviren.Tests.Site
             {
                 TestDatabase.UseConnectionString(original);
             }
-            var mail = Directory.GetFiles(TestDatabase.MailFolder, "*.eml").OrderBy(File.GetLastWriteTimeUtc).Select(File.ReadAllText)
+            var mail = TestDatabase.Mails()
                 .Last(m => Regex.IsMatch(m, "^To: " + Regex.Escape(username) + "\r?$", RegexOptions.Multiline));
             return Regex.Match(mail, "/" + page + @"\.aspx\?Code=([A-Za-z0-9_-]+)").Groups[1].Value;
         }
