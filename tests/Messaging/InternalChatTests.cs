@@ -58,6 +58,7 @@ namespace Lorviren.Tests.Messaging
             var guestEmail = "guest@" + id + ".example";
             var invitation = InternalChatInvitationManager.CreateInternalChatInvitation(ann.Id, new InternalChatInvitationModel { DisplayName = "Guest", Email = guestEmail });
             Assert.Equal(UserManager.GetUser(guestEmail).Id, invitation.UserId);
+            Assert.Equal("Guest", UserManager.GetUser(guestEmail).DisplayName);
             Assert.Contains("Ann has added you as a buddy", Assert.Single(Given.MailsTo(guestEmail)));
             Assert.NotNull(ContactManager.FindContact(ann.Id, guestEmail));
             Assert.Throws<InvalidOperationException>(() => InternalChatInvitationManager.CreateInternalChatInvitation(ann.Id, new InternalChatInvitationModel { DisplayName = "X", Email = "no address" }));

@@ -39,7 +39,8 @@ namespace Lorviren.Tests.Server
             var records = TypeManager.GetRegisteredTypeRecords();
             Assert.Equal("Companies", records.Single(r => r.Type == typeof(Company)).PluralName);
             Assert.Equal("Credentials", records.Single(r => r.Type == typeof(Credentials)).PluralName);
-            Assert.Contains(records.Single(r => r.Type == typeof(User)).Properties, p => p.Name == "Devices" && p.IsComplexType && p.IsEnumerable);
+            Assert.Contains(records.Single(r => r.Type == typeof(User)).Properties, p => p.Name == "Devices" && p.IsComplexType && p.IsEnumerable && p.TypeName == "Device");
+            Assert.Contains(records.Single(r => r.Type == typeof(User)).Properties, p => p.Name == "Company" && p.IsComplexType && !p.IsEnumerable && p.TypeName == "Company");
         }
 
         [Fact]

@@ -63,6 +63,7 @@ namespace Lorviren.Cloud.Web.Server.Managers
                             Password = newPassword,
                             ConfirmPassword = newPassword,
                             Username = model.Email,
+                            DisplayName = model.DisplayName,
                             Subdomain = currentUser.Company.Subdomain,
                             SendClaimAccountEmail = false
                         });

@@ -246,12 +246,14 @@ namespace Lorviren.Cloud.Web.Server.Managers
                     // Type is a collection or complex type
                     typeRecord.Name = p.Name;
                     typeRecord.DisplayName = typeRecord.Name.ToTitleCase();
-                    // This stores the containing type's name, not the property's type name.
-                    typeRecord.TypeName = type.Name;
                     typeRecord.IsComplexType = true;
                     // Strings never reach here, so only real collections are flagged as
                     // enumerable.
                     typeRecord.IsEnumerable = IsIEnumerableOfT(p.PropertyType);
+                    // A collection is named by its element type.
+                    typeRecord.TypeName = typeRecord.IsEnumerable
+                        ? p.PropertyType.GetInterfaces().First(t => t.IsGenericType && t.GetGenericTypeDefinition() == typeof(IEnumerable<>)).GetGenericArguments()[0].Name
+                        : p.PropertyType.Name;
 
                     Properties.Add(typeRecord);
                 }
