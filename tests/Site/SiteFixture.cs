@@ -9,6 +9,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Security.Principal;
 using System.Threading;
+using System.Xml.Linq;
 using Lorviren.Cloud.Models.Binding;
 using Lorviren.Cloud.Web;
 using Lorviren.Cloud.Models;
@@ -27,6 +28,8 @@ namespace Lorviren.Tests.Site
     {
         public readonly string Root, Run, Database = "lorviren_site_" + Guid.NewGuid().ToString("N").Substring(0, 8);
         public readonly int Port;
+        /// <summary>The site's base domain for mailed links (Web.config's "domain" and "tld"), with the fixture's port.</summary>
+        public readonly string Domain, TLD;
 
         public SiteFixture()
         {
@@ -35,15 +38,19 @@ namespace Lorviren.Tests.Site
             Run = Path.Combine(Path.GetTempPath(), "lorviren-site-" + Guid.NewGuid().ToString("N"));
             var site = Path.Combine(Run, "site");
             Directory.CreateDirectory(site);
+            Port = FreePort();
             var source = Path.Combine(Root, "005_LorvirenCloudWebSite");
             foreach (var entry in Directory.GetFileSystemEntries(source).Where(e => Path.GetFileName(e) != "Web.config"))
                 Bash("ln -s \"" + entry + "\" \"" + Path.Combine(site, Path.GetFileName(entry)) + "\"");
             File.WriteAllText(Path.Combine(site, "Web.config"),
-                File.ReadAllText(Path.Combine(source, "Web.config")).Replace("Database=lorviren;", "Database=" + Database + ";"));
+                File.ReadAllText(Path.Combine(source, "Web.config")).Replace("Database=lorviren;", "Database=" + Database + ";")
+                    .Replace("lorviren.localhost:8080", "lorviren.localhost:" + Port));
+            var settings = XDocument.Load(Path.Combine(site, "Web.config")).Descendants("appSettings").Elements("add");
+            Domain = settings.Single(a => (string)a.Attribute("key") == "domain").Attribute("value").Value;
+            TLD = settings.Single(a => (string)a.Attribute("key") == "tld").Attribute("value").Value;
 
             Bash("bash scripts/mariadb.sh");
             Sql("CREATE DATABASE " + Database);
-            Port = FreePort();
             try
             {
                 Bash("bash start.sh", new Dictionary<string, string> {
@@ -126,6 +133,21 @@ namespace Lorviren.Tests.Site
                 return new Page { Status = (int)response.StatusCode, Location = response.Headers["Location"], Cookies = string.Join("\n", response.Headers.GetValues("Set-Cookie") ?? new string[0]), ContentType = response.ContentType, Body = reader.ReadToEnd() };
         }
 
+        /// <summary>
+        /// A GET of url as a browser makes it: to the host and port the url names (here, by way of the site's nginx
+        /// taking the absolute url as a proxy would), with the browser's cookies, following redirects; the body.
+        /// </summary>
+        public string Browse(string url, CookieContainer browser)
+        {
+            var request = (HttpWebRequest)WebRequest.Create(url);
+            request.Proxy = new WebProxy("127.0.0.1", Port);
+            request.CookieContainer = browser;
+            request.Timeout = 300000;
+            using (var response = request.GetResponse())
+            using (var reader = new StreamReader(response.GetResponseStream()))
+                return reader.ReadToEnd();
+        }
+
         /// <summary>The code the account emails carry (UserManager.GetEmailCode) for a seeded user.</summary>
         public string EmailCode(string username, bool temporary)
         {
@@ -134,15 +156,18 @@ namespace Lorviren.Tests.Site
         }
 
         /// <summary>
-        /// Makes an account call of the server (as the REST API does) on the site's database, and returns the code of
-        /// the link to page in the mail it sent to username (the pickup folder of tests/App.config).
+        /// Makes an account call of the server (as the REST API does) on the site's database and base domain, and
+        /// returns the link to page in the mail it sent to username (the pickup folder of tests/App.config).
         /// </summary>
-        public string MailedCode(string username, string page, Action send)
+        public string MailedLink(string username, string page, Action send)
         {
             Directory.CreateDirectory(TestDatabase.MailFolder);
             Thread.CurrentPrincipal = new GenericPrincipal(new MWIdentity(), new string[0]);
             var original = TestDatabase.UseConnectionString(new MySqlConnectionStringBuilder(
                 System.Configuration.ConfigurationManager.ConnectionStrings["LorvirenDb"].ConnectionString) { Database = Database }.ConnectionString);
+            string domain = ConfigManager.Instance.Domain, tld = ConfigManager.Instance.TLD;
+            ConfigManager.Instance.Domain = Domain;
+            ConfigManager.Instance.TLD = TLD;
             try
             {
                 send();
@@ -150,16 +175,24 @@ namespace Lorviren.Tests.Site
             finally
             {
                 TestDatabase.UseConnectionString(original);
+                ConfigManager.Instance.Domain = domain;
+                ConfigManager.Instance.TLD = tld;
             }
             var mail = TestDatabase.Mails()
                 .Last(m => Regex.IsMatch(m, "^To: " + Regex.Escape(username) + "\r?$", RegexOptions.Multiline));
-            return Regex.Match(mail, "/" + page + @"\.aspx\?Code=([A-Za-z0-9_-]+)").Groups[1].Value;
+            return Regex.Match(mail, @"http://\S+/" + page + @"\.aspx\?Code=[A-Za-z0-9_-]+").Value;
         }
 
-        /// <summary>A new temporary user of the site's "mw" company, registered with the mail that asks to verify it; its code.</summary>
+        /// <summary>The code a mailed link carries.</summary>
+        public static string Code(string link)
+        {
+            return link.Substring(link.IndexOf("?Code=") + 6);
+        }
+
+        /// <summary>A new temporary user of the site's "mw" company, registered with the mail that asks to verify it; its link.</summary>
         public string Register(string username)
         {
-            return MailedCode(username, "Verify", () => UserManager.RegisterUser(null, new RegisterModel { Username = username, DisplayName = "New User",
+            return MailedLink(username, "Verify", () => UserManager.RegisterUser(null, new RegisterModel { Username = username, DisplayName = "New User",
                 Subdomain = "mw", Password = "new-password", ConfirmPassword = "new-password", SendClaimAccountEmail = true }));
         }
 

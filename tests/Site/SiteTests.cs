@@ -1,6 +1,7 @@
 using System;
 using System.Data.Entity.Migrations.Infrastructure;
 using System.Linq;
+using System.Net;
 using Lorviren.Cloud.Models.Binding;
 using Lorviren.Cloud.Web.Server.Database;
 using Lorviren.Cloud.Web.Server.Managers;
@@ -87,13 +88,19 @@ namespace Lorviren.Tests.Site
         }
 
         [Fact]
-        public void W6_VerifySignsATemporaryUserInOrSendsToLogin()
+        public void W6_AMailedVerifyLinkSignsInOnItsHostUntilLoginSignsOut()
         {
             var username = "verify" + Guid.NewGuid().ToString("N").Substring(0, 8) + "@example.com";
-            var code = site.Register(username);
-            var page = site.Request("/Verify.aspx?Code=" + code);
-            Assert.Equal("/Default.aspx", page.Location);
-            Assert.Contains(".ASPXAUTH=", page.Cookies);
+            var link = site.Register(username);
+            Assert.StartsWith("http://mw.lorviren.localhost:" + site.Port + "/Verify.aspx?Code=", link);
+            var browser = new CookieContainer();
+            var home = site.Browse(link, browser);
+            Assert.DoesNotContain("LorvirenCloudAuthenticated", home);
+            Assert.Equal("mw", (string)JObject.Parse(SiteFixture.UIConfig(home))["CompanyContext"]["Subdomain"]);
+            site.Browse("http://mw.lorviren.localhost:" + site.Port + "/Login.aspx", browser);
+            Assert.Contains("window.LorvirenCloudAuthenticated=false;", site.Browse("http://mw.lorviren.localhost:" + site.Port + "/Default.aspx", browser));
+
+            var code = SiteFixture.Code(link);
             Assert.Equal(0, Convert.ToInt32(site.Sql("SELECT Temporary FROM Users WHERE Username='" + username + "'")));
 
             Assert.Equal("/Login.aspx", site.Request("/Verify.aspx?Code=" + code).Location);
@@ -104,7 +111,7 @@ namespace Lorviren.Tests.Site
         public void W7_ClaimHandsTheDecodedCodeToTheScript()
         {
             var username = "claim" + Guid.NewGuid().ToString("N").Substring(0, 8) + "@example.com";
-            var code = site.Register(username);
+            var code = SiteFixture.Code(site.Register(username));
             var id = site.Sql("SELECT Id FROM Users WHERE Username='" + username + "'");
             var body = site.Request("/Claim.aspx?Code=" + code + "&SessionId=12&SessionCode=xyz").Body;
             Assert.Contains("window.MWDecodedEmail='" + username + "'; window.MWCode='" + code + "'; window.MWSessionId='12'; window.MWUserId='" + id + "'; window.MWSessionCode='xyz'", body);
@@ -116,10 +123,10 @@ namespace Lorviren.Tests.Site
         public void W8_ResetAndForgotPasswordDecodeTheCode()
         {
             var id = site.Sql("SELECT Id FROM Users WHERE Username='biancaleach@example.com'");
-            var temporaryCode = site.Register("reset" + Guid.NewGuid().ToString("N").Substring(0, 8) + "@example.com");
+            var temporaryCode = SiteFixture.Code(site.Register("reset" + Guid.NewGuid().ToString("N").Substring(0, 8) + "@example.com"));
             foreach (var page in new[] { "/Reset.aspx", "/ForgotPassword.aspx" })
             {
-                var code = site.MailedCode("biancaleach@example.com", "Reset", () => UserManager.ResetUser(new ResetModel { Username = "biancaleach@example.com" }));
+                var code = SiteFixture.Code(site.MailedLink("biancaleach@example.com", "Reset", () => UserManager.ResetUser(new ResetModel { Username = "biancaleach@example.com" })));
                 Assert.Contains("window.MWDecodedEmail='biancaleach@example.com'; window.MWCode='" + code + "'; window.MWUserId='" + id + "'",
                     site.Request(page + "?Code=" + code).Body);
 
