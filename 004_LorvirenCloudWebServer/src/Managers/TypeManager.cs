@@ -169,7 +169,12 @@ namespace Lorviren.Cloud.Web.Server.Managers
 
         private bool IsIEnumerableOfT(Type type)
         {
-            return type.GetInterfaces().Any(t => (t.IsGenericType && (t.GetGenericTypeDefinition() == typeof(IEnumerable<>))));
+            return GetIEnumerableOfT(type) != null;
+        }
+
+        private Type GetIEnumerableOfT(Type type)
+        {
+            return type.GetInterfaces().FirstOrDefault(t => (t.IsGenericType && (t.GetGenericTypeDefinition() == typeof(IEnumerable<>))));
         }
 
         public TypeRecord(Type type, bool serializeToJson)
@@ -252,7 +257,7 @@ namespace Lorviren.Cloud.Web.Server.Managers
                     typeRecord.IsEnumerable = IsIEnumerableOfT(p.PropertyType);
                     // A collection is named by its element type.
                     typeRecord.TypeName = typeRecord.IsEnumerable
-                        ? p.PropertyType.GetInterfaces().First(t => t.IsGenericType && t.GetGenericTypeDefinition() == typeof(IEnumerable<>)).GetGenericArguments()[0].Name
+                        ? GetIEnumerableOfT(p.PropertyType).GetGenericArguments()[0].Name
                         : p.PropertyType.Name;
 
                     Properties.Add(typeRecord);
