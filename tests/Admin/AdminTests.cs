@@ -247,10 +247,10 @@ namespace Lorviren.Tests.Admin
             Assert.Equal(3, mails.Count);
             Assert.All(mails, m => Assert.Contains("Cc: sales@lorviren.example", m));
             var first = mails.Single(m => m.Contains("Your practice is set up"));
-            Assert.Contains("&lt;a href=\"http://myclinic.localhost/Chat.aspx\"&gt;eVisit&lt;/a&gt;", first);
+            Assert.Contains("&lt;a href=\"http://myclinic.localhost/ChatPage.aspx\"&gt;eVisit&lt;/a&gt;", first);
             Assert.Contains("&lt;a href=\"http://myclinic.localhost/Default.aspx#evisit\"&gt;eVisit&lt;/a&gt;", first);
-            Assert.Contains(mails, m => m.Contains("Add eVisit to your web site") && m.Contains("/Chat.aspx") && !m.Contains("#evisit"));
-            Assert.Contains(mails, m => m.Contains("See your waiting patients") && m.Contains("/Default.aspx#evisit") && !m.Contains("/Chat.aspx"));
+            Assert.Contains(mails, m => m.Contains("Add eVisit to your web site") && m.Contains("/ChatPage.aspx") && !m.Contains("#evisit"));
+            Assert.Contains(mails, m => m.Contains("See your waiting patients") && m.Contains("/Default.aspx#evisit") && !m.Contains("/ChatPage.aspx"));
         }
 
         // L15

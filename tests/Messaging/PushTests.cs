@@ -33,6 +33,10 @@ namespace Lorviren.Tests.Messaging
             UserManager.AddOrUpdateUserDevice(new Device { UserId = bob.Id, UniqueId = "ipad-" + id, NotificationToken = Apn(id, 'a'), NotificationNetwork = "APN" });
             var phone = UserManager.AddOrUpdateUserDevice(new Device { UserId = bob.Id, UniqueId = "phone-" + id, NotificationToken = "gcm-" + id });
             UserManager.AddOrUpdateUserDevice(new Device { UserId = cy.Id, NotificationToken = "cy-" + id, NotificationNetwork = "GCM" });
+            // A device with no UniqueId is another user's own, found by its token.
+            var annDevice = UserManager.GetOrAddDevice(new Device { UserId = ann.Id, NotificationToken = "ann-" + id, NotificationNetwork = "GCM" });
+            Assert.Equal(ann.Id, annDevice.UserId);
+            Assert.Equal(annDevice.Id, UserManager.GetDevice(new Device { UserId = ann.Id, NotificationToken = "ann-" + id, NotificationNetwork = "GCM" }).Id);
 
             NotificationManager.Instance.SessionInvitation(ann, bob, "42", "Rounds");
             var apple = Assert.Single(Given.Pushed<AppleNotification>(n => n.DeviceToken == Apn(id, 'a'), 1));

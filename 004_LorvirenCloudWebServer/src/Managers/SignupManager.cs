@@ -102,7 +102,7 @@ namespace Lorviren.Cloud.Web.Server.Managers
         /// </summary>
         private static string Step2Code(string subdomain, string culture)
         {
-            return "&lt;a href=\"" + ConfigManager.Instance.GetHostStringWithSubdomain(subdomain) + "/Chat.aspx\"&gt;" + i18n.TranslatedString("lorviren_evisit_title", culture) + "&lt;/a&gt;";
+            return "&lt;a href=\"" + ConfigManager.Instance.GetHostStringWithSubdomain(subdomain) + "/ChatPage.aspx\"&gt;" + i18n.TranslatedString("lorviren_evisit_title", culture) + "&lt;/a&gt;";
         }
 
         /// <summary>

@@ -747,7 +747,7 @@ namespace Lorviren.Cloud.Web.Server.Managers
                     }
                     else
                     {
-                        devicesFound = dbContext.Devices.Where(device => device.UniqueId == partialDevice.UniqueId ||
+                        devicesFound = dbContext.Devices.Where(device => (partialDevice.UniqueId != null && partialDevice.UniqueId.Trim() != String.Empty && device.UniqueId == partialDevice.UniqueId) ||
                             ((device.UniqueId == null || device.UniqueId.Trim() == String.Empty) && device.NotificationToken == partialDevice.NotificationToken));
                         foundDevice = devicesFound.FirstOrDefault();
                     }
