@@ -61,6 +61,10 @@ namespace ZalvaBex.EncryptionLibrary
         public string[] SplitStringIntoPhraseAndHash(string stringToSplit)
         {
             Dictionary<string, string> stringAndHash = EncryptionCommon.SplitStringIntoPhraseAndHash(stringToSplit);
+            if (stringAndHash.Count == 0)
+            {
+                return new string[0];
+            }
             return new string[] {stringAndHash["phrase"], stringAndHash["encryptedString"]};
         }
 

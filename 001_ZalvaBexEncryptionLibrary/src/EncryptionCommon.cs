@@ -52,6 +52,10 @@ namespace ZalvaBex.EncryptionLibrary
         public static bool VerifyKey(string key, string combinedPhraseAndEncryptedString)
         {
             Dictionary<string, string> theSplitStringYouSentMeAsDictionary = SplitStringIntoPhraseAndHash(combinedPhraseAndEncryptedString);
+            if (theSplitStringYouSentMeAsDictionary.Count == 0)
+            {
+                return false;
+            }
             string phrase = theSplitStringYouSentMeAsDictionary["phrase"];
             string encryptedString = theSplitStringYouSentMeAsDictionary["encryptedString"];
 

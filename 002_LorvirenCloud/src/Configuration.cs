@@ -163,7 +163,6 @@ namespace Lorviren.Cloud
 
             DefaultPreset = ConfigPreset.PRODUCTION;
 
-            DefaultPreset = ConfigPreset.ALPHA;
             HockeyAppID = "YOUR_HOCKEYAPP_APP_ID";
 
             // Built from HockeyAppID, so this must stay after the last assignment of that ID.

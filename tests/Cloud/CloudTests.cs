@@ -123,6 +123,7 @@ namespace Lorviren.Tests.Cloud
             Configuration.SettingsForConfigPreset(ConfigPreset.PRODUCTION, out collage, out lorviren, out icelink, out user, out password, out subdomain);
             Assert.Equal("cloud", subdomain);
             Assert.Throws<NotImplementedException>(() => Configuration.SettingsForConfigPreset(ConfigPreset.CUSTOM, out collage, out lorviren, out icelink, out user, out password, out subdomain));
+            Assert.Equal(ConfigPreset.PRODUCTION, Configuration.DefaultPreset);
         }
 
         [Fact]
@@ -149,11 +150,25 @@ namespace Lorviren.Tests.Cloud
             scalars.CollectionChanged += (s, e) => actions.Add(e.Action);
             scalars[0].Code = PlotScalarCode.TEST_O2;
             Assert.Contains(NotifyCollectionChangedAction.Replace, actions);
+            // a cleared item no longer reports to the collection
+            var cleared = scalars[0];
+            scalars.Clear();
+            actions.Clear();
+            cleared.Code = PlotScalarCode.NONIN_ONYX_II_PR_D;
+            Assert.Empty(actions);
 
             var queue = new TimeLimitedQueue<int>(TimeSpan.FromHours(1));
             queue.Enqueue(1);
             queue.Enqueue(2);
             Assert.Equal(new[] { 1, 2 }, System.Linq.Enumerable.Select(queue.RawList(), w => w.Data));
+            // every item older than the limit goes when a late one arrives, not only the oldest
+            var burst = new TimeLimitedQueue<int>(TimeSpan.FromMilliseconds(50));
+            burst.Enqueue(1);
+            burst.Enqueue(2);
+            burst.Enqueue(3);
+            System.Threading.Thread.Sleep(200);
+            burst.Enqueue(4);
+            Assert.Equal(new[] { 4 }, System.Linq.Enumerable.Select(burst.RawList(), w => w.Data));
 
             var range = new Range<int>(1, 10);
             Assert.True(range.ContainsRange(new Range<int>(1, 10)));

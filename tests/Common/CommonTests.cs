@@ -159,6 +159,7 @@ namespace Lorviren.Tests.Common
     public class TextTests
     {
         public enum TrafficLight { Red = 1, AmberLight = 2 }
+        public enum Signal : byte { [System.ComponentModel.DataAnnotations.Display(Name = "Go")] Green = 3 }
 
         [Fact]
         public void EnumBecomesJavaScript()
@@ -166,6 +167,8 @@ namespace Lorviren.Tests.Common
             EnumGenerator.SerializePrefix = "App.";
             Assert.Equal("App.TrafficLight = { \"red\": { \"id\": 1,  \"display\": \"Red\" }, \"amberLight\": { \"id\": 2,  \"display\": \"Amber Light\" } };",
                 EnumGenerator.GetJson(new EnumTypeInfo(typeof(TrafficLight))));
+            // a byte enum, and a Display attribute with only a Name, which the key falls back to
+            Assert.Equal("App.Signal = { \"Go\": { \"id\": 3,  \"display\": \"Go\" } };", EnumGenerator.GetJson(new EnumTypeInfo(typeof(Signal))));
         }
 
         [Fact]

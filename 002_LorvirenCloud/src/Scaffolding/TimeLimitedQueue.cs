@@ -40,20 +40,17 @@ namespace Lorviren.Cloud.Scaffolding
                 TimestampedWrapper<T> element = new TimestampedWrapper<T>(obj);
                 q.Enqueue(element);
                 TimestampedWrapper<T> previous;
-                // The peek reads the oldest element, not the one just added. At most one element
-                // is dropped per call, so the queue can still hold items older than Limit.
-                if (q.TryPeek(out previous))
+                // The peek reads the oldest element, not the one just added. Every element older
+                // than Limit is dropped, oldest first.
+                // With a 5 s limit, a head stamped at 10:00:00 is dropped when an item arrives
+                // at 10:00:06.
+                while (q.TryPeek(out previous) && (element.Date - previous.Date) > Limit)
                 {
-                    // With a 5 s limit, a head stamped at 10:00:00 is dropped when an item arrives
-                    // at 10:00:06.
-                    if ((element.Date - previous.Date) > Limit)
+                    if (q.TryDequeue(out previous))
                     {
-                        if (q.TryDequeue(out previous))
-                        {
-                            // The handler runs inside the lock, so a handler that calls Enqueue on
-                            // another thread would block.
-                            Dequeued?.Invoke(previous);
-                        }
+                        // The handler runs inside the lock, so a handler that calls Enqueue on
+                        // another thread would block.
+                        Dequeued?.Invoke(previous);
                     }
                 }
             }

@@ -63,8 +63,7 @@ namespace Lorviren.Cloud.Scaffolding
             }
 
             // Handlers on removed items are detached so that later edits to them no longer raise
-            // events here. Clear raises Reset with no OldItems, so items removed that way stay
-            // subscribed.
+            // events here. Clear raises Reset with no OldItems, so ClearItems detaches them first.
             if (e.OldItems != null)
             {
                 foreach (object child in e.OldItems)
@@ -72,6 +71,18 @@ namespace Lorviren.Cloud.Scaffolding
                     ((INotifyPropertyChanged)child).PropertyChanged -= this.ItemPropertyChanged;
                 }
             }
+        }
+
+        /// <summary>
+        /// Detaches the handlers of the items that Clear removes, since its Reset event lists none.
+        /// </summary>
+        protected override void ClearItems()
+        {
+            foreach (var item in this)
+            {
+                item.PropertyChanged -= this.ItemPropertyChanged;
+            }
+            base.ClearItems();
         }
 
         /// <summary>

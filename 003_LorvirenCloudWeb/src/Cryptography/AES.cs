@@ -35,6 +35,10 @@ namespace Lorviren.Cloud.Web.Cryptography
             using (var aesAlg = new AesManaged())
             {
                 var message = UrlTokenDecode(token);
+                if (message == null || message.Length <= aesAlg.IV.Length)
+                {
+                    throw new Exception("The specified code was invalid.");
+                }
 
                 var iv = new byte[aesAlg.IV.Length];
                 var encrypted = new byte[message.Length - iv.Length];

@@ -26,7 +26,12 @@ namespace Lorviren.Cloud.Web.Helpers
 
                 fileBytes = new byte[fileLength];
 
-                stream.Read(fileBytes, 0, fileLength);
+                // one Read may return fewer bytes than asked for
+                int offset = 0, count;
+                while (offset < fileLength && (count = stream.Read(fileBytes, offset, fileLength - offset)) > 0)
+                {
+                    offset += count;
+                }
             }
             return fileBytes;
         }

@@ -34,13 +34,13 @@ namespace Common.Enum
       {
         var displayAttribute = field.GetCustomAttributes(typeof(DisplayAttribute), true).FirstOrDefault() as DisplayAttribute;
 
-        // Unboxing the raw constant as int works only for enums whose underlying type is int. A
-        // DisplayAttribute replaces both generated names.
+        // The raw constant is converted, so enums of any integral underlying type work. A
+        // DisplayAttribute replaces both generated names (its ShortName falls back to its Name).
         members.Add(new EnumMemberInfo
         {
-          CodeName = displayAttribute == null ? field.Name.CamelCase(true) : displayAttribute.ShortName,
+          CodeName = displayAttribute == null ? field.Name.CamelCase(true) : displayAttribute.GetShortName(),
           DisplayName = displayAttribute == null ? field.Name.CamelCaseReverse() : displayAttribute.Name,
-          Value = (int)field.GetRawConstantValue()
+          Value = Convert.ToInt32(field.GetRawConstantValue())
         });
       }
 
