@@ -6,6 +6,7 @@ namespace Lorviren.Cloud.Web.Site
     using System.Drawing.Imaging;
     using System.IO;
     using System.IO.Compression;
+    using System.Linq;
     using System.Text;
     using Newtonsoft.Json;
     using ZXing;
@@ -24,7 +25,7 @@ namespace Lorviren.Cloud.Web.Site
                     if (Request.Params.Count == 0)
                         throw new InvalidOperationException("Request cannot be empty");
 
-                    json = JsonConvert.SerializeObject(Request.Params);
+                    json = JsonConvert.SerializeObject(Request.QueryString.AllKeys.ToDictionary(key => key, key => Request.QueryString[key]));
                 }
                 else
                 {
@@ -43,11 +44,12 @@ namespace Lorviren.Cloud.Web.Site
                 ((QrCodeEncodingOptions)writer.Options).ErrorCorrection = ErrorCorrectionLevel.L;
                 Bitmap bm;
                 bm = writer.Write(Zip(json));
+                using (bm)
                 using (var ms = new System.IO.MemoryStream())
                 {
                     bm.Save(ms, System.Drawing.Imaging.ImageFormat.Bmp);
                     var bytes = ms.ToArray();
-                    var base64 = "data:image/gif;base64," + Convert.ToBase64String(bytes);
+                    var base64 = "data:image/bmp;base64," + Convert.ToBase64String(bytes);
                     var barcode = new Dictionary<string, string>();
                     barcode.Add("data", base64);
                     this.json.Text = JsonConvert.SerializeObject(barcode);

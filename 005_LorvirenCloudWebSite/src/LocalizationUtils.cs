@@ -56,7 +56,7 @@ namespace Lorviren.Cloud.Web.Site
             var resultJson = new JsonObject();
             
             var path = GetLocalizationFilePath(culture);
-            if (!File.Exists(path))
+            if (!File.Exists(path) || Path.GetDirectoryName(Path.GetFullPath(path)) != Path.GetDirectoryName(Path.GetFullPath(GetLocalizationFilePath(null))))
             {
                 path = GetLocalizationFilePath(null);
             }
@@ -65,7 +65,7 @@ namespace Lorviren.Cloud.Web.Site
             foreach(var line in lines)
             {
                 var parts = line.Split('=');
-                resultJson.Add(parts[0], string.Join("=",parts.Skip(1).ToArray()));
+                resultJson[parts[0]] = string.Join("=",parts.Skip(1).ToArray());
             }
             Localizations[culture] = resultJson;
 

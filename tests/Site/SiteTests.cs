@@ -1,10 +1,15 @@
 using System;
 using System.Data.Entity.Migrations.Infrastructure;
+using System.IO;
 using System.Linq;
 using System.Net;
+using System.Web;
+using System.Web.Hosting;
 using Lorviren.Cloud.Models.Binding;
+using Lorviren.Cloud.Web.Site;
 using Lorviren.Cloud.Web.Server.Database;
 using Lorviren.Cloud.Web.Server.Managers;
+using Lorviren.Tests.Handlers;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -141,9 +146,11 @@ namespace Lorviren.Tests.Site
         {
             var page = site.Request("/GenerateCode.aspx", body: "{\"session\":42}");
             var data = (string)JObject.Parse(page.Body)["data"];
-            var image = Convert.FromBase64String(data.Substring("data:image/gif;base64,".Length));
+            var image = Convert.FromBase64String(data.Substring("data:image/bmp;base64,".Length));
             Assert.Equal("BM", System.Text.Encoding.ASCII.GetString(image, 0, 2));
             Assert.Equal(600, BitConverter.ToInt32(image, 18));
+            Assert.Equal((string)JObject.Parse(site.Request("/GenerateCode.aspx", body: "{\"session\":\"42\"}").Body)["data"],
+                (string)JObject.Parse(site.Request("/GenerateCode.aspx?session=42").Body)["data"]);
 
             var noise = new byte[4000];
             new Random(1).NextBytes(noise);
@@ -158,6 +165,15 @@ namespace Lorviren.Tests.Site
             Assert.StartsWith("application/json", pt.ContentType);
             Assert.Equal("Entrar", (string)JObject.Parse(pt.Body)["login_title"]);
             Assert.Equal("Sign in", (string)JObject.Parse(site.Request("/Localization.aspx?culture=xx-YY").Body)["login_title"]);
+            HandlerRequest.InSite(BlankLinesAndARepeatedKey);
+        }
+
+        private static void BlankLinesAndARepeatedKey()
+        {
+            Directory.CreateDirectory(Path.Combine(HandlerRequest.AppPath, "scripts", "lang"));
+            File.WriteAllText(Path.Combine(HandlerRequest.AppPath, "scripts", "lang", "Application_xx-RK.txt"), "login_title=Sign in\n\n\nlogin_title=Sign in again\n");
+            HttpContext.Current = new HttpContext(new SimpleWorkerRequest("Localization.aspx", "culture=xx-RK", new StringWriter()));
+            Assert.Equal("Sign in again", LocalizationUtils.ParseLocalizationFile("xx-RK")["login_title"]);
         }
     }
 }

@@ -14,6 +14,8 @@ namespace Lorviren.Cloud.Web.Site.Handlers
 {
     public class InternalChatUploadHandler : IHttpHandler
     {
+        private static readonly object MergeLock = new object();
+
         protected virtual bool IsFileLocked(FileInfo file)
         {
             FileStream stream = null;
@@ -88,11 +90,16 @@ namespace Lorviren.Cloud.Web.Site.Handlers
 
                     if (fileList.Length == resumableTotalChunks)
                     {
-                        if (File.Exists(filePath)) {
-                            return;
+                        FileStream finalStream;
+                        lock (MergeLock) //the last two chunks may arrive at once: only one request merges them
+                        {
+                            if (File.Exists(filePath)) {
+                                return;
+                            }
+                            finalStream = File.Create(filePath); //will effectively overwrite an existing file at this path
                         }
 
-                        using (FileStream finalStream = File.Create(filePath)) //will effectively overwrite an existing file at this path
+                        using (finalStream)
                         {
                             foreach (string chunkFile in fileList.OrderBy(s => int.Parse(Path.GetFileNameWithoutExtension(s))))
                             {

@@ -19,8 +19,8 @@ namespace Lorviren.Cloud.Web.Site.Scripts
         private log4net.ILog Log = LogManager.GetLogger(typeof(Scripts));
         #endregion
 
-        private static Dictionary<string, string> _cache = new Dictionary<string, string>();
-        private static Dictionary<string, DateTime> _dtCached = new Dictionary<string, DateTime>();
+        private static ConcurrentDictionary<string, string> _cache = new ConcurrentDictionary<string, string>();
+        private static ConcurrentDictionary<string, DateTime> _dtCached = new ConcurrentDictionary<string, DateTime>();
 
 		#region Methods
         public void ProcessRequest(HttpContext context)
