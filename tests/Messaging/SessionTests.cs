@@ -58,6 +58,9 @@ namespace Lorviren.Tests.Messaging
 
             SessionManager.LogMessage(host.Id, now.Id, new SessionMessage { SessionId = now.Id, Text = "hi", CreatedOn = DateTime.UtcNow.AddSeconds(-5) });
             SessionManager.LogMessage(0, now.Id, new SessionMessage { SessionId = now.Id, Text = "yo", User = new User { Username = guest.Username.ToUpper() } });
+            // A message from no known user is refused, and the user object sent with it is not stored.
+            Assert.ThrowsAny<Exception>(() => SessionManager.LogMessage(0, now.Id, new SessionMessage { SessionId = now.Id, Text = "?", User = new User { Username = "nobody-" + id, DisplayName = "Nobody", CompanyId = host.CompanyId } }));
+            Assert.Null(UserManager.GetUser("nobody-" + id));
             Assert.Equal(new[] { "Host: hi", "Guest: yo" }, SessionManager.GetMessages(now.Id).Select(m => m.User.DisplayName + ": " + m.Text));
             SessionManager.DeleteSessionMessages(now.Id);
             Assert.Empty(SessionManager.GetMessages(now.Id));

@@ -314,9 +314,10 @@ namespace Lorviren.Cloud.Web.Server.Managers
                     user = db.Users.Find(sendingUserId);
                 }
 
+                // The message takes the user found here, never a user object sent with it.
+                message.User = user;
                 if (user != null)
                 {
-                    message.User = user;
                     message.UserId = user.Id;
                 }
 
@@ -424,9 +425,9 @@ namespace Lorviren.Cloud.Web.Server.Managers
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                Log.Error(ex);
             }
         }
 
