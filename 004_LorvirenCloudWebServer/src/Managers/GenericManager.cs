@@ -18,7 +18,7 @@ namespace Lorviren.Cloud.Web.Server.Managers
         private static string ManagerNamespace = typeof(GenericManager).Namespace;
         private static readonly ILog logger = LogManager.GetLogger(typeof(GenericManager));
 
-        public static object GetDbset(Type modelType, DbSet db)
+        public static object GetDbset(Type modelType, LorvirenDb db)
         {
             var dbSetProp = db.GetType().GetProperties().Where(p => p.PropertyType == modelType || (p.PropertyType.IsGenericType && p.PropertyType.GetGenericArguments().FirstOrDefault() == modelType)).FirstOrDefault();
 

@@ -122,7 +122,7 @@ namespace Lorviren.Cloud.Web.Server.Managers
                             .WithCustomItem("Type", "invitation")
                             );
                         }
-                        else
+                        else if (!IsNoneToken(network))
                         {
                             // Google receives the same fields as the Apple custom items, but as
                             // one JSON payload built from this class.
@@ -219,7 +219,7 @@ namespace Lorviren.Cloud.Web.Server.Managers
                             .WithCustomItem("Type", userNotification.NotificationType)
                             );
                         }
-                        else
+                        else if (!IsNoneToken(network))
                         {
                             // Sets To and From on the passed-in notification object itself, so the
                             // caller's instance is changed, and only when an Android device is
@@ -321,15 +321,15 @@ namespace Lorviren.Cloud.Web.Server.Managers
         }
         private void NotificationFailed(object sender, INotification notification, Exception notificationFailureException)
         {
-            
+            Log.Error("Could not send notification", notificationFailureException);
         }
         private void ChannelException(object sender, IPushChannel channel, Exception exception)
         {
-            
+            Log.Error("Push channel failed", exception);
         }
         private void ServiceException(object sender, Exception exception)
         {
-            
+            Log.Error("Push service failed", exception);
         }
         private void ChannelDestroyed(object sender)
         {

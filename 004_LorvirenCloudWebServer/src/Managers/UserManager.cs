@@ -600,7 +600,7 @@ namespace Lorviren.Cloud.Web.Server.Managers
                 }
                 user.ResetRequested = true;
                 var now = DateTime.UtcNow;
-                now.AddMilliseconds(-now.Millisecond);
+                now = now.AddMilliseconds(-now.Millisecond);
                 user.ResetRequestedOn = now;
                 user.ResetRequestedFromIP = model.IP;
                 dbContext.SaveChanges();
@@ -641,7 +641,7 @@ namespace Lorviren.Cloud.Web.Server.Managers
 
                 user.ResetRequested = true;
                 var now = DateTime.UtcNow;
-                now.AddMilliseconds(-now.Millisecond);
+                now = now.AddMilliseconds(-now.Millisecond);
                 user.ResetRequestedOn = now;
                 user.ResetRequestedFromIP = model.IP;
                 user.MobileResetCode = digits;
@@ -659,6 +659,7 @@ namespace Lorviren.Cloud.Web.Server.Managers
                 if (smsResult.RestException != null)
                 {
                     FM.Log.Error(smsResult.RestException.Message);
+                    throw new Exception(smsResult.RestException.Message);
                 }
                 
                 return user;
@@ -1169,6 +1170,10 @@ namespace Lorviren.Cloud.Web.Server.Managers
                     return null;
                 }
                 var existingSync = dbContext.AuthSyncs.Include(s => s.Credentials.Server).Where(x => x.State == externalUserSessionId).FirstOrDefault();
+                if (existingSync == null) //No sync waits under this state
+                {
+                    return null;
+                }
                 var credentials = existingSync.Credentials;
                 var newUser = new User
                 {
@@ -1254,7 +1259,7 @@ namespace Lorviren.Cloud.Web.Server.Managers
                 query = query.Where(u => includeIds.Contains(u.Id));
             }
 
-            query.Include(u => u.Company).Include(u => u.Department);
+            query = query.Include(u => u.Company).Include(u => u.Department);
             return query;
         }
 
@@ -1275,7 +1280,7 @@ namespace Lorviren.Cloud.Web.Server.Managers
             {
                 return query.Where(q => false);
             }
-            query.Include(u => u.Company).Include(u => u.Department);
+            query = query.Include(u => u.Company).Include(u => u.Department);
             return query;
         }
 

@@ -89,6 +89,11 @@ namespace Lorviren.Cloud.Web.Server.Network
             {
                 throw ex;
             }
+            finally
+            {
+                Message.Dispose();
+                mailClient.Dispose();
+            }
         }
 
         private static void LogSmtpError(Email message, SmtpException ex)
