@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Lorviren.Cloud.Models.Binding;
+using Lorviren.Cloud.Web.Server.Database;
 using Lorviren.Cloud.Web.Server.Managers;
 using Twilio;
 using Xunit;
@@ -110,12 +111,19 @@ namespace Lorviren.Tests.Accounts
             var sms = Assert.Single(TwilioRestClient.SentMessages.Skip(sent), m => m.To == "+1415" + digits);
             Assert.Equal("+15005550006", sms.From);
             Assert.Equal("Your password reset code is " + code, sms.Body);
-            Assert.Equal("Code Invalid.", Assert.Throws<Exception>(() => UserManager.ChangePassword(new ChangePasswordMobileModel { Code = "not-" + code, Password = "new-pass", ConfirmPassword = "new-pass" })).Message);
-            var change = new ChangePasswordMobileModel { Code = code, Password = "new-pass", ConfirmPassword = "new-pass" };
+            Assert.Equal("Code Invalid.", Assert.Throws<Exception>(() => UserManager.ChangePassword(new ChangePasswordMobileModel { Mobile = "415" + digits, Code = "not-" + code, Password = "new-pass", ConfirmPassword = "new-pass" })).Message);
+            Assert.Equal("Code Invalid.", Assert.Throws<Exception>(() => UserManager.ChangePassword(new ChangePasswordMobileModel { Mobile = "(415) 000-" + digits.Substring(3), Code = code, Password = "new-pass", ConfirmPassword = "new-pass" })).Message);
+            var change = new ChangePasswordMobileModel { Mobile = "415" + digits, Code = code, Password = "new-pass", ConfirmPassword = "new-pass" };
             UserManager.ChangePassword(change);
             Assert.True(Accounts.SignsIn(user, "new-pass"));
             Assert.False(Accounts.SignsIn(user, "old-pass"));
             Assert.Null(UserManager.GetUser(user.Id).MobileResetCode);
+            Assert.Equal("Code Invalid.", Assert.Throws<Exception>(() => UserManager.ChangePassword(change)).Message);
+
+            // A code outlives no reset code lifetime (48 hours).
+            UserManager.ResetUser(new ResetMobileModel { Mobile = "415" + digits });
+            using (var db = new LorvirenDb()) { db.Users.Find(user.Id).ResetRequestedOn = DateTime.UtcNow.AddHours(-49); db.SaveChanges(); }
+            change.Code = UserManager.GetUser(user.Id).MobileResetCode;
             Assert.Equal("Code Invalid.", Assert.Throws<Exception>(() => UserManager.ChangePassword(change)).Message);
             Assert.Equal("No user has this mobile number.", Assert.Throws<Exception>(() => UserManager.ResetUser(new ResetMobileModel { Mobile = "(415) 000-" + digits.Substring(3) })).Message);
         }

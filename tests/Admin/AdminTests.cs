@@ -92,12 +92,16 @@ namespace Lorviren.Tests.Admin
 
             var ex = Assert.Throws<Exception>(() => GenericManager.UpdateEntity(new User { DisplayName = "taken over" }, stranger.Id, new List<string> { "DisplayName" }, None, clerk, home));
             Assert.Equal("You do not have permission to update this model.", ex.Message);
+            var boss = new User { IsAdmin = true, CompanyId = home.Id };
+            Assert.Throws<Exception>(() => GenericManager.UpdateEntity(new User { DisplayName = "taken over", CompanyId = home.Id }, stranger.Id, new List<string> { "DisplayName", "CompanyId" }, None, boss, home));
             Assert.Equal(stranger.DisplayName, UserManager.GetUser(stranger.Id).DisplayName);
 
-            var self = GenericManager.UpdateEntity(new User { DisplayName = "Clerk", IsAdmin = true, IsSuperAdmin = true }, clerk.Id,
-                new List<string> { "DisplayName", "IsAdmin", "IsSuperAdmin" }, None, clerk, home);
+            var self = GenericManager.UpdateEntity(new User { DisplayName = "Clerk", IsAdmin = true, IsSuperAdmin = true, CompanyId = stranger.CompanyId }, clerk.Id,
+                new List<string> { "DisplayName", "IsAdmin", "IsSuperAdmin", "CompanyId" }, None, clerk, home);
             Assert.Equal("Clerk", self.DisplayName);
             Assert.False(self.IsAdmin || self.IsSuperAdmin);
+            Assert.Equal(home.Id, self.CompanyId);
+            Assert.False(GenericManager.CreateEntity<User>(new User { Username = Unique("made") + "@admin.example", CompanyId = home.Id, IsSuperAdmin = true }, None, boss, home).IsSuperAdmin);
         }
 
         [Fact]

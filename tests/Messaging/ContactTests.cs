@@ -54,6 +54,9 @@ namespace Lorviren.Tests.Messaging
             BuddyManager.SetEveryoneOffline();
             using (var db = new LorvirenDb())
                 Assert.False(db.Users.Any(u => u.CompanyId == owner.CompanyId && u.Presence != Presence.Offline));
+
+            ContactManager.UpdateContact(owner.Id, known.Id, new Contact { DisplayName = "Outsider", IsDeleted = true });
+            Assert.Null(ContactManager.FindContact(owner.Id, outsider.Username));
         }
     }
 }

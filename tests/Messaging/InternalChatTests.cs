@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using FM.WebSync.Server;
 using Lorviren.Cloud.Models;
+using Lorviren.Cloud.Web.Server.Database;
 using Lorviren.Cloud.Web.Server.Managers;
 using Newtonsoft.Json.Linq;
 using PushSharp.Android;
@@ -62,6 +63,9 @@ namespace Lorviren.Tests.Messaging
             Assert.Contains("Ann has added you as a buddy", Assert.Single(Given.MailsTo(guestEmail)));
             Assert.NotNull(ContactManager.FindContact(ann.Id, guestEmail));
             Assert.Throws<InvalidOperationException>(() => InternalChatInvitationManager.CreateInternalChatInvitation(ann.Id, new InternalChatInvitationModel { DisplayName = "X", Email = "no address" }));
+            using (var db = new LorvirenDb()) { db.Users.Find(eve.Id).DisplayName = "Eve <b>MD</b>"; db.SaveChanges(); }
+            InternalChatInvitationManager.CreateInternalChatInvitation(eve.Id, new InternalChatInvitationModel { DisplayName = "Bob", Email = bob.Username });
+            Assert.Contains("Eve &lt;b&gt;MD&lt;/b&gt; has added you as a buddy", Assert.Single(Given.MailsTo(bob.Username)));
 
             // The other user hears of a message on their WebSync channel and on their phone.
             NotificationManager.Instance.RegisterGcm("sender-key");
@@ -71,6 +75,7 @@ namespace Lorviren.Tests.Messaging
             WebSyncServer.Subscribe(bobsClient, "/" + bob.CompanyId + "/user/" + bob.Id);
             WebSyncServer.Subscribe(annsClient, "/" + ann.CompanyId + "/user/" + ann.Id);
             var message = InternalChatMessageManager.LogInternalChatMessage(chat.Id, ann.Id, new InternalChatMessage { Text = "hello" });
+            InternalChatManager.NotifyOtherUsers(chat.Id, eve.Id, new InternalChatMessageNotification { InternalChatMessage = message });
             InternalChatManager.NotifyOtherUsers(chat.Id, ann.Id, new InternalChatMessageNotification { InternalChatMessage = message });
 
             var published = JObject.Parse(Assert.Single(bobsClient.Received).DataJson);

@@ -35,9 +35,11 @@ namespace Lorviren.Tests.Messaging
             using (var db = new LorvirenDb())
             {
                 db.Invitations.Add(new Invitation { SessionId = gone.Id, UserId = guest.Id });
+                db.Invitations.Add(new Invitation { SessionId = later.Id, UserId = guest.Id, IsDeleted = true });
                 db.SaveChanges();
             }
             Assert.Equal(new[] { gone.Id }, SessionManager.GetCurrentActiveSessions(guest.Id).Select(s => s.Id));
+            Assert.Null(SessionManager.GetSessionForUser(guest.Id, later.Id));
 
             SessionManager.JoinSession(guest.Id, idle.Id);
             SessionManager.JoinSession(other.Id, now.Id);
@@ -46,7 +48,7 @@ namespace Lorviren.Tests.Messaging
             Assert.Null(SessionManager.LeaveSession(other.Id, now.Id));
             Assert.Empty(SessionManager.GetSessionForUser(host.Id, now.Id).Participants);
 
-            // A pinned session is everyone's, with the devices pinned to it that are in it.
+            // A pinned session is everyone's in its company, with the devices pinned to it that are in it.
             Assert.Null(SessionManager.GetPinnedSession(now.Id));
             SessionManager.UpdateSessionForUser(host.Id, now.Id, new Session { Name = "Clinic", Pinned = true, Public = true, CompanyId = host.CompanyId });
             Assert.Contains(now.Id, SessionManager.GetActivePinnedSessions("m" + id).Select(s => s.Id));
@@ -67,6 +69,7 @@ namespace Lorviren.Tests.Messaging
             SessionManager.UpdateSharedImages(host.Id, now.Id, Image("NewPic", "b" + id));
             SessionManager.UpdateSharedImages(other.Id, later.Id, Image("NewPic", "c" + id));
             Assert.Equal(new[] { "data:a" + id, "data:b" + id }, SessionManager.GetImages(other.Id, now.Id).Select(i => i.Data).OrderBy(d => d));
+            Assert.Empty(SessionManager.GetImages(Given.Users(Given.Id(), "Stranger")[0].Id, now.Id));
             SessionManager.UpdateSharedImages(host.Id, now.Id, Image("FlushImg", "a" + id));
             Assert.Equal(new[] { "b" + id }, SessionManager.GetImages(host.Id, now.Id).Select(i => i.ImgId));
             Assert.Empty(SessionManager.GetImages(host.Id, later.Id));

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Lorviren.Cloud.Enums;
 using Lorviren.Cloud.Models;
+using Lorviren.Cloud.Web.Server.Database;
 using Lorviren.Cloud.Web.Server.Managers;
 using Xunit;
 
@@ -58,6 +59,27 @@ namespace Lorviren.Tests.Server
             Assert.Equal(0, config.CompanyIdForSubdomain("acme"));
             Assert.Equal("acme-health", config.CompanySubdomainForId(1));
             Assert.Null(config.CompanySubdomainForId(2));
+        }
+
+        [Fact]
+        public void TheDefaultHostIsNoDeletedOne()
+        {
+            TestDatabase.Ensure();
+            using (var db = new LorvirenDb())
+            {
+                var host = db.Hosts.First();
+                host.IsDeleted = true;
+                db.SaveChanges();
+                try
+                {
+                    Assert.NotEqual(host.Id, HostManager.HostById(0)?.Id);
+                }
+                finally
+                {
+                    host.IsDeleted = false;
+                    db.SaveChanges();
+                }
+            }
         }
     }
 }

@@ -214,6 +214,13 @@ namespace Lorviren.Cloud.Web.Server.Managers
                 Domain = FormsAuthentication.CookieDomain,
                 Expires = new System.DateTime(1988, 1, 1)
             };
+            // With no configured cookie domain, the cookie is expired for the domain setAuthTicket
+            // derives from the host.
+            List<string> hostSegments = context.Request.Url.Host.Split('.').ToList();
+            if (string.IsNullOrEmpty(logoutCookie.Domain) && hostSegments.Count > 2 && context.Request.Url.HostNameType == UriHostNameType.Dns)
+            {
+                logoutCookie.Domain = string.Join(".", hostSegments.Skip(1));
+            }
 
             // Clearing first drops any auth cookie already queued on this response so the logout
             // cookie is the one sent.
@@ -273,10 +280,11 @@ namespace Lorviren.Cloud.Web.Server.Managers
             {
                 // With no configured cookie domain, the first host label is dropped so the cookie
                 // covers sibling subdomains, e.g. "portal.example.com" gives domain "example.com".
-                // A single-label host such as "localhost" keeps no domain, since browsers reject a
-                // one-label domain attribute.
+                // A host of one or two labels such as "localhost" or "example.com", or an IP address,
+                // keeps no domain, since browsers reject a top-level domain or a part of an address as
+                // the domain attribute.
                 List<string> hostSegments = context.Request.Url.Host.Split('.').ToList();
-                if(hostSegments.Count > 1 )
+                if(hostSegments.Count > 2 && context.Request.Url.HostNameType == UriHostNameType.Dns)
                 {
                     hostSegments.RemoveAt(0); // Remove the host
                     var domain = string.Join(".", hostSegments);

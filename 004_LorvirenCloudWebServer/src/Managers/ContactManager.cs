@@ -7,6 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
+using System.Web;
 
 namespace Lorviren.Cloud.Web.Server.Managers
 {
@@ -76,7 +77,8 @@ namespace Lorviren.Cloud.Web.Server.Managers
         }
 
         /// <summary>
-        /// Returns the owner's personal contact whose email detail matches after trimming, or null.
+        /// Returns the owner's undeleted personal contact whose undeleted email detail matches after
+        /// trimming, or null.
         /// A null email throws at Trim.
         /// </summary>
         public static Contact FindContact(int ownerId, string email)
@@ -87,7 +89,7 @@ namespace Lorviren.Cloud.Web.Server.Managers
             {
                 /// Search by email address
                 Contact c = db.Contacts.Join(db.ContactDetails, contact => contact.Id, detail => detail.ContactId, (contact, detail) => new { contact, detail })
-                    .Where(h => (h.detail.TypeName == "email") && (h.detail.Value.Trim() == email) && (h.contact.OwnerUserId == ownerId))
+                    .Where(h => (h.detail.TypeName == "email") && (h.detail.Value.Trim() == email) && (h.contact.OwnerUserId == ownerId) && !h.contact.IsDeleted && !h.detail.IsDeleted)
                     .Select(h => h.contact).FirstOrDefault();
                 // A match of another contact type counts as not found, so callers will create a
                 // new personal contact.
@@ -236,7 +238,7 @@ namespace Lorviren.Cloud.Web.Server.Managers
                     user = UserManager.RegisterUser(sender, newRegistration);
 
                     /// Send email
-                    string emailbody = InternalChatInvitationManager.ExistingUserBodyTemplate.Replace("{InvitedBy}", sender.DisplayName).Replace("{Invited}", user.DisplayName);
+                    string emailbody = InternalChatInvitationManager.ExistingUserBodyTemplate.Replace("{InvitedBy}", HttpUtility.HtmlEncode(sender.DisplayName)).Replace("{Invited}", HttpUtility.HtmlEncode(user.DisplayName));
                     Email mail = new Email("You've been added as a Buddy", emailbody);
                     mail.Send(user.Username);
 

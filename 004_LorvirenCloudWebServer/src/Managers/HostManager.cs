@@ -17,7 +17,7 @@ namespace Lorviren.Cloud.Web.Server.Managers
                 }
                 else
                 {
-                    return db.Hosts.FirstOrDefault();
+                    return db.Hosts.Where(h => !h.IsDeleted).FirstOrDefault();
                 }
             }
         }

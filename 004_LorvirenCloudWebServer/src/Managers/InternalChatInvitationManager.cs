@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
+using System.Web;
 using Lorviren.Cloud.Models;
 using Lorviren.Cloud.Web.Server.Extensions;
 using Lorviren.Cloud.Web.Server.Network;
@@ -103,8 +104,8 @@ namespace Lorviren.Cloud.Web.Server.Managers
                     if (existingUser.Temporary)
                     {
                         var temporaryUserBody = TemporaryUserBodyTemplate
-                            .Replace("{InvitedBy}", currentUser.DisplayName)
-                            .Replace("{Invited}", existingUser.DisplayName);
+                            .Replace("{InvitedBy}", HttpUtility.HtmlEncode(currentUser.DisplayName))
+                            .Replace("{Invited}", HttpUtility.HtmlEncode(existingUser.DisplayName));
 
                         Email emailService = new Email("HIPAA-compliant secure texting and telemedicine app",
                             temporaryUserBody);
@@ -113,8 +114,8 @@ namespace Lorviren.Cloud.Web.Server.Managers
                     else
                     {
                         var existingUserBody = ExistingUserBodyTemplate
-                            .Replace("{InvitedBy}", currentUser.DisplayName)
-                            .Replace("{Invited}", existingUser.DisplayName);
+                            .Replace("{InvitedBy}", HttpUtility.HtmlEncode(currentUser.DisplayName))
+                            .Replace("{Invited}", HttpUtility.HtmlEncode(existingUser.DisplayName));
 
                         Email emailService = new Email("You've been added as a Buddy",
                             existingUserBody);

@@ -62,6 +62,10 @@ namespace Lorviren.Cloud.Web.Server.Managers
         {
             User currentUser = UserManager.GetUser(currentUserId);
             InternalChat internalChat = InternalChatManager.GetInternalChat(chatId, currentUserId);
+            if (internalChat == null)
+            {
+                return;
+            }
 
             notification.From = currentUser;
             notification.InternalChat = internalChat;

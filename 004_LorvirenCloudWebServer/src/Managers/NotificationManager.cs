@@ -94,7 +94,7 @@ namespace Lorviren.Cloud.Web.Server.Managers
                 //Loop through each device registered
                 try
                 {
-                    // Unlike the chat path, devices flagged IsDeleted are not skipped here.
+                    // GetUserDevices leaves out devices flagged IsDeleted, as the chat path skips them.
                     var devices = UserManager.GetUserDevices(to);
                     foreach (var device in devices)
                     {

@@ -25,8 +25,9 @@ namespace Lorviren.Cloud.Web.Server.Managers
         {
             using (LorvirenDb db = new LorvirenDb())
             {
-                var ownSessions = db.Sessions.Include(s => s.User).Include(s => s.Participants.Select(p => p.User)).Where(s => !s.IsDeleted && (s.UserId == userId || s.Pinned)); //find any sessions that the user created or that are pinned
-                var invitedSessions = db.Invitations.Include(i => i.Session.User).Include(i => i.Session.Participants.Select(p => p.User)).Where(i => i.UserId == userId && !i.Session.IsDeleted && i.Session.UserId != userId).Select(i => i.Session); // find any sessions the user is invited to
+                var companyId = db.Users.Where(u => u.Id == userId).Select(u => u.CompanyId).FirstOrDefault();
+                var ownSessions = db.Sessions.Include(s => s.User).Include(s => s.Participants.Select(p => p.User)).Where(s => !s.IsDeleted && (s.UserId == userId || (s.Pinned && s.User.CompanyId == companyId))); //find any sessions that the user created or that are pinned in the user's company
+                var invitedSessions = db.Invitations.Include(i => i.Session.User).Include(i => i.Session.Participants.Select(p => p.User)).Where(i => i.UserId == userId && !i.IsDeleted && !i.Session.IsDeleted && i.Session.UserId != userId).Select(i => i.Session); // find any sessions the user is invited to
                 return ownSessions.Concat(invitedSessions).OrderByDescending(o => o.StartTime).ThenByDescending(o => o.ModifiedOn).DistinctBy(s => s.Id).Select(s =>
                 {
                     s.Participants = s.Participants.Where(p => p.Active && !p.IsDeleted).ToList();

@@ -220,15 +220,20 @@ namespace Lorviren.Cloud.Web.Server.Managers
         }
 
         /// <summary>
-        /// Get the user by mobile reset code
+        /// Get the user of this mobile number by the reset code sent to it, while the reset is no
+        /// older than the reset code lifetime
         /// </summary>
+        /// <param name="mobile"></param>
         /// <param name="code"></param>
         /// <returns></returns>
-        public static User GetUserByMobileResetCode(string code)
+        public static User GetUserByMobileResetCode(string mobile, string code)
         {
             using (var dbContext = new LorvirenDb())
             {
-                var user = dbContext.Users.Include(u => u.Company).Include(u=>u.Company.EVisitLinks).Include(u=>u.Department).Where(u => u.MobileResetCode == code && !u.IsDeleted).FirstOrDefault();
+                var phoneNumberUtil = PhoneNumberUtil.getInstance();
+                var e164PhoneNumber = phoneNumberUtil.format(phoneNumberUtil.parse(mobile, "US"), PhoneNumberUtil.PhoneNumberFormat.E164).ToString();
+                var requestedAfter = DateTime.UtcNow.AddHours(-USER_TOKEN_EXPIRATION_HOURS);
+                var user = dbContext.Users.Include(u => u.Company).Include(u=>u.Company.EVisitLinks).Include(u=>u.Department).Where(u => u.MobileResetCode == code && u.Phone == e164PhoneNumber && u.ResetRequestedOn > requestedAfter && !u.IsDeleted).FirstOrDefault();
                 if (user != null)
                 {
                     dbContext.Entry(user).Collection("Affiliations").Query().Include("Company").Load();
@@ -1033,14 +1038,14 @@ namespace Lorviren.Cloud.Web.Server.Managers
 
         public static User ChangePassword(ChangePasswordMobileModel model)
         {
-            var user = GetUserByMobileResetCode(model.Code);
+            var user = GetUserByMobileResetCode(model.Mobile, model.Code);
             
             if (user == null) throw new Exception("Code Invalid.");
             if (model.Password != model.ConfirmPassword) throw new Exception("Passwords do not match.");
             
             using (var dbContext = new LorvirenDb())
             {
-                var updatedUser = dbContext.Users.Where(u => u.MobileResetCode == model.Code).FirstOrDefault();
+                var updatedUser = dbContext.Users.Where(u => u.Id == user.Id).FirstOrDefault();
 
                 updatedUser.MobileResetCode = null;
                 SetPassword(updatedUser, model.Password);
@@ -1317,6 +1322,11 @@ namespace Lorviren.Cloud.Web.Server.Managers
                     newUser.DepartmentId = null;
                 }
 
+                if (!requestingUser.IsSuperAdmin)
+                {
+                    newUser.IsSuperAdmin = false;
+                }
+
                 return newUser;
             }
             return null;
@@ -1324,7 +1334,7 @@ namespace Lorviren.Cloud.Web.Server.Managers
 
         public static object BeforeUpdateEntity(User existingUser, LorvirenDb db, User requestingUser, Company requestingCompany)
         {
-            if (IsUserAllowedToModifyCompanyWithId(requestingUser, existingUser.CompanyId) || existingUser.Id == requestingUser.Id)
+            if (IsUserAllowedToModifyCompanyWithId(requestingUser, db.Entry(existingUser).Property(u => u.CompanyId).OriginalValue) || existingUser.Id == requestingUser.Id)
             {
                 var prevUserInfo = GetUser(existingUser.Id);
 
@@ -1346,6 +1356,7 @@ namespace Lorviren.Cloud.Web.Server.Managers
                 if (!requestingUser.IsSuperAdmin)
                 {
                     existingUser.IsSuperAdmin = prevUserInfo.IsSuperAdmin;
+                    existingUser.CompanyId = prevUserInfo.CompanyId;
                 }
                 
                 if (!String.IsNullOrWhiteSpace(existingUser.Password))

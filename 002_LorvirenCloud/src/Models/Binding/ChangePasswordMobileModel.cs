@@ -4,10 +4,13 @@ using System.ComponentModel.DataAnnotations;
 namespace Lorviren.Cloud.Models.Binding
 {
     /// <summary>
-    /// Password change confirmed by a code sent to a phone.
+    /// Password change confirmed by a code sent to a phone, with the mobile number it was sent to.
     /// </summary>
     public class ChangePasswordMobileModel
     {
+        [Required]
+        public String Mobile { get; set; }
+
         [Required]
         public String Password { get; set; }
 
