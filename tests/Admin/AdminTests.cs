@@ -112,6 +112,7 @@ namespace Lorviren.Tests.Admin
             var admin = new User { IsAdmin = true, CompanyId = own.Id };
             var listed = (List<Company>)GenericManager.GetEntityList<Company>(new Filter[0], new Sort[0], new Page(0, 0), out total, None, new List<string> { tag }, admin, own);
             Assert.Equal(own.Id, listed.Single().Id);
+            Assert.Equal(2, ((List<Company>)GenericManager.GetEntityList<Company>(new Filter[0], new Sort[0], null, out total, None, new List<string> { tag }, SuperAdmin, own)).Count);
         }
 
         [Fact]
@@ -128,9 +129,9 @@ namespace Lorviren.Tests.Admin
                 GenericManager.UpdateEntity(new Company { Subdomain = taken }, company.Id, new List<string> { "Subdomain" }, None, SuperAdmin, null));
             Assert.Equal("Subdomain is in use", ex.InnerException.Message);
 
-            var second = Unique("second");
+            var second = Unique("Second");
             GenericManager.UpdateEntity(new Company { Subdomain = second }, company.Id, new List<string> { "Subdomain" }, None, SuperAdmin, null);
-            Assert.Equal(company.Id, ConfigManager.Instance.CompanyIdForSubdomain(second));
+            Assert.Equal(company.Id, ConfigManager.Instance.CompanyIdForSubdomain(second.ToLower()));
             Assert.Equal(0, ConfigManager.Instance.CompanyIdForSubdomain(first));
 
             GenericManager.DeleteEntity<Company>(null, company.Id, SuperAdmin, null);

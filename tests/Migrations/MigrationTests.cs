@@ -71,6 +71,7 @@ namespace Lorviren.Tests.Migrations
                     Assert.Null(setup.CompanyId);
                     Assert.Equal(25, setup.VoiceCommands.Count);
                     Assert.Equal(new[] { "wake up", "wakeup" }, setup.VoiceCommands.Single(v => v.Key == "start-listening").Phrases.Select(p => p.Phrase).OrderBy(p => p).ToArray());
+                    Assert.All(db.Contacts.Select(c => c.OwnerUserId).ToList(), owner => Assert.True(db.Users.Any(u => u.Id == owner)));
                 }
                 foreach (var login in new[] { "admin@lorviren.example|<admin-password>", "scarter@lorviren.example|<password-1>", "lmorgan@lorviren.example|<password-2>", "kparker@lorviren.example|<password-3>" })
                     Assert.True(UserManager.ValidateUser(new LoginModel { Username = login.Split('|')[0], Password = login.Split('|')[1] }), login);
@@ -83,6 +84,31 @@ namespace Lorviren.Tests.Migrations
             finally
             {
                 TestDatabase.UseConnectionString(original);
+                Execute(server, "DROP DATABASE IF EXISTS `" + fresh.Database + "`");
+            }
+        }
+
+        [Fact]
+        public void DevicesInSessionsRollsBackToTheNullableAdHocFlagItFound()
+        {
+            var configured = ConfigurationManager.ConnectionStrings["LorvirenDb"].ConnectionString;
+            var server = new MySqlConnectionStringBuilder(configured) { Database = "" }.ConnectionString;
+            var fresh = new MySqlConnectionStringBuilder(configured) { Database = "lorviren_rollback_" + Guid.NewGuid().ToString("N").Substring(0, 8) };
+            Execute(server, "CREATE DATABASE `" + fresh.Database + "`");
+            try
+            {
+                var configuration = new DbMigrationsConfiguration<LorvirenDb> { MigrationsAssembly = typeof(Configuration).Assembly, MigrationsNamespace = typeof(Configuration).Namespace,
+                    ContextKey = typeof(Configuration).FullName, TargetDatabase = new DbConnectionInfo(fresh.ConnectionString, "MySql.Data.MySqlClient") };
+                configuration.SetSqlGenerator("MySql.Data.MySqlClient", new FixedMySqlMigrationSqlGenerator());
+                var migrator = new DbMigrator(configuration);
+                migrator.Update("201512162248169_No-Op");
+                Execute(fresh.ConnectionString, "INSERT INTO Devices (DeviceType, DevicePlatform, Presence, IsDeleted, IsAvailableAdHoc) VALUES (1, 1, 1, 0, NULL)");
+
+                migrator.Update("201512161858326_DeviceSessions");
+                Execute(fresh.ConnectionString, "INSERT INTO Devices (DeviceType, DevicePlatform, Presence, IsDeleted, IsAvailableAdHoc) VALUES (1, 1, 1, 0, NULL)");
+            }
+            finally
+            {
                 Execute(server, "DROP DATABASE IF EXISTS `" + fresh.Database + "`");
             }
         }

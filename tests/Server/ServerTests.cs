@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.Serialization;
 using Lorviren.Cloud.Enums;
 using Lorviren.Cloud.Models;
 using Lorviren.Cloud.Web.Server.Managers;
@@ -9,11 +10,22 @@ namespace Lorviren.Tests.Server
 {
     public class ServerTests
     {
+        public enum Tilt : short { Down = -1, Up = 1 }
+
+        public class Reading
+        {
+            [DataMember] public string Label { get; set; }
+            public double Level { get; set; }
+            public byte Channel { get; set; }
+            public char Grade { get; set; }
+        }
+
         [Fact]
         public void EnumManagerWritesTheEnumScriptClientsLoad()
         {
             EnumManager.SerializePrefix = "Lorviren.Enums.";
             EnumManager.RegisterEnumsIn(typeof(Presence).Assembly, "Lorviren.Cloud.Enums");
+            EnumManager.RegisterEnum<Tilt>();
 
             var js = EnumManager.SerializeToJson();
 
@@ -21,6 +33,7 @@ namespace Lorviren.Tests.Server
             Assert.Contains("Lorviren.Enums.Presence = { \"offline\": 1, \"busy\": 2, \"active\": 3, \"idle\": 4 };\n"
                 + "Lorviren.Enums.PresenceNames = { \"offline\": \"Offline\", \"busy\": \"Busy\", \"active\": \"Active\", \"idle\": \"Idle\" };\n"
                 + "Lorviren.Enums.PresenceValues = { 1: \"offline\", 2: \"busy\", 3: \"active\", 4: \"idle\" };", js);
+            Assert.Contains("Lorviren.Enums.TiltValues = { \"-1\": \"down\", 1: \"up\" };", js);
             Assert.Contains(EnumManager.GetRegisteredEnumRecords(), r => r.Type == typeof(DeviceType) && r.Items.Any(i => i.CodeName == "medCollage" && i.Value == 6));
         }
 
@@ -29,6 +42,7 @@ namespace Lorviren.Tests.Server
         {
             TypeManager.SerializePrefix = "Lorviren.Models.";
             TypeManager.RegisterTypesIn(typeof(BaseModel).Assembly, "Lorviren.Cloud.Models", typeof(BaseModel));
+            TypeManager.RegisterType<Reading>();
 
             var js = TypeManager.SerializeToJson();
 
@@ -41,12 +55,14 @@ namespace Lorviren.Tests.Server
             Assert.Equal("Credentials", records.Single(r => r.Type == typeof(Credentials)).PluralName);
             Assert.Contains(records.Single(r => r.Type == typeof(User)).Properties, p => p.Name == "Devices" && p.IsComplexType && p.IsEnumerable && p.TypeName == "Device");
             Assert.Contains(records.Single(r => r.Type == typeof(User)).Properties, p => p.Name == "Company" && p.IsComplexType && !p.IsEnumerable && p.TypeName == "Company");
+            Assert.Equal(new[] { "Label string", "Level float", "Channel int", "Grade string" }, records.Single(r => r.Type == typeof(Reading)).Properties.Select(p => p.Name + " " + p.TypeName));
         }
 
         [Fact]
         public void SubdomainCacheFollowsCompanyChangesOnceLoaded()
         {
             var config = new ConfigManager();
+            Assert.Equal(80, config.Port);
             config.SetCompanySubdomain(7, "early");
             Assert.Equal(0, config.CompanyIdForSubdomain("early"));
 

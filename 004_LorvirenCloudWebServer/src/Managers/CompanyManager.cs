@@ -137,7 +137,8 @@ namespace Lorviren.Cloud.Web.Server.Managers
 
         /// <summary>
         /// Keeps the in-memory subdomain cache in step with a company: blank or soft-deleted
-        /// companies are removed, others mapped to their current subdomain.
+        /// companies are removed, others mapped to their current subdomain, lowercased as in
+        /// GetCompanySubdomainMap.
         /// </summary>
         private static void UpdateSubdomainCache(Company company)
         {
@@ -147,7 +148,7 @@ namespace Lorviren.Cloud.Web.Server.Managers
             }
             else
             {
-                ConfigManager.Instance.SetCompanySubdomain(company.Id, company.Subdomain);
+                ConfigManager.Instance.SetCompanySubdomain(company.Id, company.Subdomain.ToLower());
             }
         }
 

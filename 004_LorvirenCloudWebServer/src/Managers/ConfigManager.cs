@@ -24,8 +24,8 @@ namespace Lorviren.Cloud.Web.Server.Managers
         {
             // get/set from App.config or web.config
             int defaultPort = 80;
-            Int32.TryParse(ConfigurationManager.AppSettings["port"], out defaultPort);
-            Port = defaultPort;
+            int port;
+            Port = Int32.TryParse(ConfigurationManager.AppSettings["port"], out port) ? port : defaultPort;
             BindTo = ConfigurationManager.AppSettings["bindTo"];
             Domain = ConfigurationManager.AppSettings["domain"];
             TLD = ConfigurationManager.AppSettings["tld"];

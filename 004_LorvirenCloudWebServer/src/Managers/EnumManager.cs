@@ -78,9 +78,10 @@ namespace Lorviren.Cloud.Web.Server.Managers
             {
                 items.Add(String.Format("\"{0}\": {1}", x.CodeName, x.Value));
                 items2.Add(String.Format("\"{0}\": \"{1}\"", x.CodeName, x.DisplayName));
-                // Values become bare object keys, e.g. 2: "openOrder"; two fields sharing a value
-                // produce duplicate keys, where the later one wins in JavaScript.
-                items3.Add(String.Format("{0}: \"{1}\"", x.Value, x.CodeName));
+                // Values become bare object keys, e.g. 2: "openOrder", and negative ones quoted keys,
+                // e.g. "-1": "none"; two fields sharing a value produce duplicate keys, where the
+                // later one wins in JavaScript.
+                items3.Add(String.Format(x.Value < 0 ? "\"{0}\": \"{1}\"" : "{0}: \"{1}\"", x.Value, x.CodeName));
             }
 
             string js = SerializePrefix + record.Type.Name + " = { " + String.Join(", ", items.ToArray()) + " };\n";
@@ -128,9 +129,9 @@ namespace Lorviren.Cloud.Web.Server.Managers
             foreach (FieldInfo x in type.GetFields(BindingFlags.Static | BindingFlags.Public))
             {
                 EnumRecordItem item = new EnumRecordItem();
-                // The raw constant is unboxed straight to int, so an enum whose underlying type is
-                // not int (byte, long, etc.) throws InvalidCastException here.
-                item.Value = (int)x.GetRawConstantValue();
+                // The raw constant is converted to int, so an enum whose underlying type is not int
+                // (byte, short, long, etc.) works too as long as its values fit in an int.
+                item.Value = Convert.ToInt32(x.GetRawConstantValue());
 
                 // When several EnumRecordAttribute instances apply, the last one enumerated wins;
                 // a null or empty CodeName or DisplayName from it still falls back to the field

@@ -256,7 +256,7 @@ namespace Lorviren.Cloud.Web.Server.Managers
                     {
                         total = dbSetList.Count();
 
-                        if (page.Length != 0)
+                        if (page != null && page.Length != 0)
                         {
                             dbSetList = dbSetList.Page(page);
                         }

@@ -193,7 +193,7 @@ namespace Lorviren.Cloud.Web.Server.Managers
                     {
                         typeRecord.TypeName = "string";
                     }
-                    else if(p.PropertyType == typeof(string))
+                    else if(p.PropertyType == typeof(string) || p.PropertyType == typeof(char))
                     {
                         typeRecord.TypeName = "string";
                     }
@@ -201,11 +201,11 @@ namespace Lorviren.Cloud.Web.Server.Managers
                     {
                         typeRecord.TypeName = "date";
                     }
-                    else if(p.PropertyType == typeof(decimal) || p.PropertyType == typeof(float) || p.PropertyType == typeof(decimal?) || p.PropertyType == typeof(float?))
+                    else if(p.PropertyType == typeof(decimal) || p.PropertyType == typeof(float) || p.PropertyType == typeof(double) || p.PropertyType == typeof(decimal?) || p.PropertyType == typeof(float?))
                     {
                         typeRecord.TypeName = "float";
                     }
-                    else if(p.PropertyType == typeof(int) || p.PropertyType == typeof(long) || p.PropertyType == typeof(short) || p.PropertyType == typeof(int?) || p.PropertyType == typeof(long?) || p.PropertyType == typeof(short?))
+                    else if(p.PropertyType == typeof(int) || p.PropertyType == typeof(long) || p.PropertyType == typeof(short) || p.PropertyType == typeof(byte) || p.PropertyType == typeof(sbyte) || p.PropertyType == typeof(ushort) || p.PropertyType == typeof(uint) || p.PropertyType == typeof(ulong) || p.PropertyType == typeof(int?) || p.PropertyType == typeof(long?) || p.PropertyType == typeof(short?))
                     {
                         typeRecord.TypeName = "int";
                     }
@@ -228,13 +228,13 @@ namespace Lorviren.Cloud.Web.Server.Managers
                     typeRecord.Name = p.Name;
 
                     // A DataMember name overrides the property name; if several are present, the
-                    // last one read wins.
+                    // last one read wins. A DataMember with no explicit name keeps the property name.
                     foreach(DataMemberAttribute attr in p.GetCustomAttributes(typeof(DataMemberAttribute), true))
                     {
-                        typeRecord.Name = attr.Name;
+                        typeRecord.Name = attr.Name ?? p.Name;
                     }
 
-                    // A DataMember with no explicit name leaves the name null, which drops the
+                    // A DataMember with an empty name leaves the name empty, which drops the
                     // property.
                     if(string.IsNullOrEmpty(typeRecord.Name))
                     {

@@ -220,38 +220,40 @@ namespace Lorviren.Cloud.Web.Server.Migrations
                 EnsureUser(context, "kim.parker@partner.example", "Kim Parker (FM)", "<password-3>", fmCompany.Id, isAdmin: true, isSuperAdmin: false, isGlassesAdmin: true, isDoctor: false, language: "en-US", preferredTZ: "America/Vancouver");
 
                 string[,] tempUsers = {
-                {"Margaret Mckee","margaretmckee@example.com", "Irene123!","EXAMPLE"},
-                {"Kathrine Eaton","kathrineeaton@example.com","Rene123!","EXAMPLE"},
-                {"Leah Bowers","leahbowers@example.com","Curry123!","EXAMPLE"},
-                {"Audra Roberson","audraroberson@example.com","Wooten123!","EXAMPLE"},
-                {"Elvia Sargent","elviasargent@example.com","Heather123!","EXAMPLE"},
-                {"Bianca Leach","biancaleach@example.com","Jimenez123!","EXAMPLE"},
-                {"Christie Garner","christiegarner@example.com","Tamra123!","EXAMPLE"},
-                {"Shawna Hendricks","shawnahendricks@example.com","Beatrice123!","EXAMPLE"},
-                {"Faye Mcfarland","fayemcfarland@example.com","Gillespie123!","EXAMPLE"},
-                {"Tricia Sherman","triciasherman@example.com","Etta123!","EXAMPLE"},
-                {"Villarreal Mccarty","villarrealmccarty@example.com","Latisha123!","EXAMPLE"},
-                {"Greer Taylor","greertaylor@example.com","greer123!",""},
-                {"Chris Benson","chrisbenson@example.com","chris123!",""},
-                {"Hood Alston","hoodalston@example.com","Sharlene123!","EXAMPLE"},
-                {"Bennett Vargas","bennettvargas@example.com","Dodson123!","EXAMPLE"},
-                {"Leach Whitney","leachwhitney@example.com","Justice123!","EXAMPLE"},
-                {"Ashlee Frederick","ashleefrederick@example.com","Gallagher123!","EXAMPLE"},
-                {"Joy Peters","joypeters@example.com","Chavez123!","EXAMPLE"},
-                {"Kathryn Haynes","kathrynhaynes@example.com","Hancock123!","EXAMPLE"},
-                {"Jami Gill","jamigill@example.com","Hazel123!","EXAMPLE"}
+                {"Margaret Mckee","margaretmckee@example.com","EXAMPLE"},
+                {"Kathrine Eaton","kathrineeaton@example.com","EXAMPLE"},
+                {"Leah Bowers","leahbowers@example.com","EXAMPLE"},
+                {"Audra Roberson","audraroberson@example.com","EXAMPLE"},
+                {"Elvia Sargent","elviasargent@example.com","EXAMPLE"},
+                {"Bianca Leach","biancaleach@example.com","EXAMPLE"},
+                {"Christie Garner","christiegarner@example.com","EXAMPLE"},
+                {"Shawna Hendricks","shawnahendricks@example.com","EXAMPLE"},
+                {"Faye Mcfarland","fayemcfarland@example.com","EXAMPLE"},
+                {"Tricia Sherman","triciasherman@example.com","EXAMPLE"},
+                {"Villarreal Mccarty","villarrealmccarty@example.com","EXAMPLE"},
+                {"Greer Taylor","greertaylor@example.com",""},
+                {"Chris Benson","chrisbenson@example.com",""},
+                {"Hood Alston","hoodalston@example.com","EXAMPLE"},
+                {"Bennett Vargas","bennettvargas@example.com","EXAMPLE"},
+                {"Leach Whitney","leachwhitney@example.com","EXAMPLE"},
+                {"Ashlee Frederick","ashleefrederick@example.com","EXAMPLE"},
+                {"Joy Peters","joypeters@example.com","EXAMPLE"},
+                {"Kathryn Haynes","kathrynhaynes@example.com","EXAMPLE"},
+                {"Jami Gill","jamigill@example.com","EXAMPLE"}
             };
-                // The array is 20 rows by 4 columns, so Length / 4 gives 80 / 4 = 20 rows.
-                for (int i = 0; i < tempUsers.Length / 4; i++)
+                // The array is 20 rows by 3 columns, so Length / 3 gives 60 / 3 = 20 rows.
+                for (int i = 0; i < tempUsers.Length / 3; i++)
                 {
-                    // The fourth column decides both role and company. "EXAMPLE" rows become
+                    // The third column decides both role and company. "EXAMPLE" rows become
                     // non-doctors in the example company, and rows with an empty value become
                     // doctors in the main company.
-                    var isDoctor = !tempUsers[i, 3].Equals("EXAMPLE");
+                    var isDoctor = !tempUsers[i, 2].Equals("EXAMPLE");
 
-                    var companyId = tempUsers[i, 3].Equals("EXAMPLE") ? exampleCompany.Id : lorvirenCompany.Id;
+                    var companyId = tempUsers[i, 2].Equals("EXAMPLE") ? exampleCompany.Id : lorvirenCompany.Id;
 
-                    EnsureUser(context, tempUsers[i, 1], tempUsers[i, 0], tempUsers[i, 2], companyId, isAdmin: false, isSuperAdmin: false, isGlassesAdmin: false, isDoctor: isDoctor, language: "en-US", preferredTZ: "America/Los_Angeles");
+                    // Each example user gets a random password that no one knows; the account is
+                    // reached through a password reset.
+                    EnsureUser(context, tempUsers[i, 1], tempUsers[i, 0], Guid.NewGuid().ToString("N"), companyId, isAdmin: false, isSuperAdmin: false, isGlassesAdmin: false, isDoctor: isDoctor, language: "en-US", preferredTZ: "America/Los_Angeles");
                 }
 
                 // Departments are only created when none exist. The first save assigns their Ids,
@@ -284,8 +286,7 @@ namespace Lorviren.Cloud.Web.Server.Migrations
 
                 if (!hasContacts)
                 {
-                    // Contacts 1 and 3 to 7 are owned by this user, who is seeded above on every
-                    // run.
+                    // All the contacts are owned by this user, who is seeded above on every run.
                     var owner = context.Users.Where(u => u.Username == "scarter@lorviren.example").FirstOrDefault();
 
                     var contact1 = new Contact
@@ -309,7 +310,7 @@ namespace Lorviren.Cloud.Web.Server.Migrations
                         GivenName = "Bill",
                         FamilyName = "Smith",
                         MiddleName = "",
-                        OwnerUserId = 9000,
+                        OwnerUserId = owner.Id,
                         ContactType = ContactType.Personal,
                     };
 

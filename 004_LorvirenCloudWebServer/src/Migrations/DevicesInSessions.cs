@@ -16,8 +16,8 @@ namespace Lorviren.Cloud.Web.Server.Migrations
         
         public override void Down()
         {
-            // Rolling back to non-nullable fails or coerces if any row holds a null flag.
-            AlterColumn("dbo.Devices", "IsAvailableAdHoc", c => c.Boolean(nullable: false));
+            // DeviceSessions added the flag as nullable, so rolling back keeps it nullable.
+            AlterColumn("dbo.Devices", "IsAvailableAdHoc", c => c.Boolean());
             DropColumn("dbo.Devices", "InSession");
         }
     }
