@@ -77,10 +77,9 @@ namespace Lorviren.Cloud.Web.Site
 				HttpCookie authCookie = new HttpCookie(FormsAuthentication.FormsCookieName, "Logout");
 				authCookie.Domain = FormsAuthentication.CookieDomain;
                 // with no configured cookie domain, expire it for the domain the sign-in derives from the host
-                var hostParts = Request.Url.Host.Split('.');
-                if (String.IsNullOrEmpty(authCookie.Domain) && hostParts.Length > 2 && Request.Url.HostNameType == UriHostNameType.Dns)
+                if (String.IsNullOrEmpty(authCookie.Domain))
                 {
-                    authCookie.Domain = String.Join(".", hostParts, 1, hostParts.Length - 1);
+                    authCookie.Domain = AuthenticationManager.HostCookieDomain(Request.Url);
                 }
 				authCookie.Expires = new DateTime(1985, 10, 26, 1, 22, 0);
                 Response.SetCookie(authCookie);

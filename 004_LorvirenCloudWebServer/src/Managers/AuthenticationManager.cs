@@ -216,10 +216,9 @@ namespace Lorviren.Cloud.Web.Server.Managers
             };
             // With no configured cookie domain, the cookie is expired for the domain setAuthTicket
             // derives from the host.
-            List<string> hostSegments = context.Request.Url.Host.Split('.').ToList();
-            if (string.IsNullOrEmpty(logoutCookie.Domain) && hostSegments.Count > 2 && context.Request.Url.HostNameType == UriHostNameType.Dns)
+            if (string.IsNullOrEmpty(logoutCookie.Domain))
             {
-                logoutCookie.Domain = string.Join(".", hostSegments.Skip(1));
+                logoutCookie.Domain = HostCookieDomain(context.Request.Url);
             }
 
             // Clearing first drops any auth cookie already queued on this response so the logout
@@ -230,6 +229,18 @@ namespace Lorviren.Cloud.Web.Server.Managers
             // With a null cookie the request falls back to an unauthenticated principal at once,
             // so later code in the same request no longer sees the signed-out user.
             AuthenticationManager.ProcessAuthenticationCookie(null, context);
+        }
+
+        /// <summary>
+        /// The cookie domain for a host when none is configured: the first host label is dropped,
+        /// e.g. "portal.example.com" gives "example.com". A host of one or two labels such as
+        /// "localhost" or "example.com", or an IP address, gives null (no domain), since browsers
+        /// reject a top-level domain or a part of an address as the domain attribute.
+        /// </summary>
+        public static string HostCookieDomain(Uri url)
+        {
+            List<string> hostSegments = url.Host.Split('.').ToList();
+            return hostSegments.Count > 2 && url.HostNameType == UriHostNameType.Dns ? string.Join(".", hostSegments.Skip(1)) : null;
         }
 
         public static void SetAuthTicket(User user, System.Web.HttpContextBase context)
@@ -278,16 +289,11 @@ namespace Lorviren.Cloud.Web.Server.Managers
             }
             else
             {
-                // With no configured cookie domain, the first host label is dropped so the cookie
-                // covers sibling subdomains, e.g. "portal.example.com" gives domain "example.com".
-                // A host of one or two labels such as "localhost" or "example.com", or an IP address,
-                // keeps no domain, since browsers reject a top-level domain or a part of an address as
-                // the domain attribute.
-                List<string> hostSegments = context.Request.Url.Host.Split('.').ToList();
-                if(hostSegments.Count > 2 && context.Request.Url.HostNameType == UriHostNameType.Dns)
+                // With no configured cookie domain, the cookie covers the host's sibling subdomains
+                // (HostCookieDomain).
+                var domain = HostCookieDomain(context.Request.Url);
+                if(domain != null)
                 {
-                    hostSegments.RemoveAt(0); // Remove the host
-                    var domain = string.Join(".", hostSegments);
                     cookie.Domain = domain;
                 }
                 else if (context.Request.Url.Host == "localhost")
