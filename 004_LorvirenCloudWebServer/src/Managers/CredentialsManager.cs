@@ -44,7 +44,7 @@ namespace Lorviren.Cloud.Web.Server.Managers {
         public static void RefreshAccessToken(ref Credentials auth) {
             if (auth.RefreshToken == null || auth.Server.AuthRefreshUrl == null)
                 return;
-            var client = new HttpClient();
+            using var client = new HttpClient();
             var content = new FormUrlEncodedContent(
                 new List<KeyValuePair<string, string>>() {
                     new KeyValuePair<string, string>("refresh_token", auth.RefreshToken),
@@ -53,7 +53,7 @@ namespace Lorviren.Cloud.Web.Server.Managers {
                     new KeyValuePair<string, string>("grant_type", "refresh_token"),
                 }
             );
-            var httpResp = client.PostAsync(auth.Server.AuthRefreshUrl, content).Result;
+            using var httpResp = client.PostAsync(auth.Server.AuthRefreshUrl, content).Result;
             if (httpResp.StatusCode == HttpStatusCode.OK) {
                 var responseContent = httpResp.Content.ReadAsStringAsync().Result;
                 var tokenResponse = Parse(responseContent);
@@ -69,11 +69,12 @@ namespace Lorviren.Cloud.Web.Server.Managers {
             UpdateAuthTokens( auth );
         }
         public static void RequestAccessToken(ref Credentials auth, string authCode) {
-            var client = new HttpClient();
+            using var client = new HttpClient();
             var uriBuild = new UriBuilder(auth.Server.AuthTokenUrl);
-            uriBuild.Port = -1;
+            if (uriBuild.Uri.IsDefaultPort)
+                uriBuild.Port = -1;
             var method = new HttpMethod( "POST" );
-            var message = new HttpRequestMessage(method, uriBuild.ToString());
+            using var message = new HttpRequestMessage(method, uriBuild.ToString());
             message.Headers.Add( "Accept", "application/json, */*" );
             message.Content = new FormUrlEncodedContent(
                 new List<KeyValuePair<string, string>>() {
@@ -84,7 +85,7 @@ namespace Lorviren.Cloud.Web.Server.Managers {
                     new KeyValuePair<string, string>("access_type", "offline")
                 }
             );
-            var httpResp = client.SendAsync( message ).Result;
+            using var httpResp = client.SendAsync( message ).Result;
             if (httpResp.StatusCode == HttpStatusCode.OK) {
                 var responseContent = httpResp.Content.ReadAsStringAsync().Result;
                 var tokenResponse = Parse(responseContent);
@@ -100,11 +101,12 @@ namespace Lorviren.Cloud.Web.Server.Managers {
             UpdateAuthTokens( auth );
         }
         public static TokenResponse RequestLoginAccessToken(SupportServer server, string authCode) {
-            var client = new HttpClient();
+            using var client = new HttpClient();
             var uriBuild = new UriBuilder(server.AuthTokenUrl);
-            uriBuild.Port = -1;
+            if (uriBuild.Uri.IsDefaultPort)
+                uriBuild.Port = -1;
             var method = new HttpMethod( "POST" );
-            var message = new HttpRequestMessage(method, uriBuild.ToString());
+            using var message = new HttpRequestMessage(method, uriBuild.ToString());
             message.Headers.Add( "Accept", "application/json, */*" );
             message.Content = new FormUrlEncodedContent(
                 new List<KeyValuePair<string, string>>() {
@@ -114,7 +116,7 @@ namespace Lorviren.Cloud.Web.Server.Managers {
                     new KeyValuePair<string, string>("grant_type", "authorization_code"),
                 }
             );
-            var httpResp = client.SendAsync( message ).Result;
+            using var httpResp = client.SendAsync( message ).Result;
             if (httpResp.StatusCode == HttpStatusCode.OK) {
                 var responseContent = httpResp.Content.ReadAsStringAsync().Result;
                 var tokenResponse = Parse(responseContent);
