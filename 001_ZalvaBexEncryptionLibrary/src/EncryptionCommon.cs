@@ -24,7 +24,7 @@ namespace ZalvaBex.EncryptionLibrary
 
             string hashedDataAsString = EncodingUtility.GetString(Hash.ComputeHash(phraseAsBytes), encodingResult);
 
-            if (encodingResult == EncodingUtility.encodingOptions.Base64String && hashedDataAsString.Substring((hashedDataAsString.Length - 2)).ToString().Equals("=="))
+            if (encodingResult == EncodingUtility.encodingOptions.Base64String && hashedDataAsString.Substring(hashedDataAsString.Length - 2).Equals("=="))
             {
                 hashedDataAsString = hashedDataAsString.Substring(0, (hashedDataAsString.Length - 2));
             }
