@@ -30,7 +30,7 @@ namespace Lorviren.Cloud.Web.Extensions
 
             if (propType == typeof(Guid))
             {
-                prop.SetValue(target, new Guid(propertyValue.ToString()), null);
+                prop.SetValue(target, new Guid(propertyValue), null);
             }
             else if (propType.IsEnum)
             {
