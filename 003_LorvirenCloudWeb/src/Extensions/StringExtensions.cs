@@ -47,13 +47,13 @@ namespace Lorviren.Cloud.Web.Extensions
         /// <returns></returns>
         public static string FormatWith(this string format, params object[] args)
         {
-            if ((object)format == null) throw new System.ArgumentNullException(nameof(format));
+            if (format == null) throw new System.ArgumentNullException(nameof(format));
             return string.Format(format, args);
         }
 
         public static string FormatWith(this string format, System.IFormatProvider provider, params object[] args)
         {
-            if ((object)format == null) throw new System.ArgumentNullException(nameof(format));
+            if (format == null) throw new System.ArgumentNullException(nameof(format));
             return string.Format(provider, format, args);
         }
     }
