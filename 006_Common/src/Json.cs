@@ -81,7 +81,7 @@ namespace Common
     {
       // The default is the name with its first letter upper-cased, e.g. "firstName" becomes
       // "FirstName".
-      var dataContractName = dataMemberName.CamelCase();
+      var propertyName = dataMemberName.CamelCase();
 
       // Query reflection to find attribute by searching for a data member with the matching data contract name.
       foreach (var member in type.GetProperties())
@@ -91,10 +91,10 @@ namespace Common
         // An explicit DataMember name overrides the default. The comparison uses the name as
         // given, and the last matching property wins.
         if (dataMemberAttribute != null && dataMemberAttribute.Name == dataMemberName)
-          dataContractName = member.Name;
+          propertyName = member.Name;
       }
 
-      return dataContractName;
+      return propertyName;
     }
   }
 }
