@@ -300,8 +300,7 @@ namespace Common
       var member = System.Linq.Expressions.Expression.Property(parameter, property);
       var expression = Expression.Lambda(typeof(Func<,>).MakeGenericType(typeof(T), property.PropertyType), member, parameter);
 
-      var list = method.Invoke(null, new Object[] { source, expression });
-      return (IOrderedQueryable<T>)list;
+      return (IOrderedQueryable<T>)method.Invoke(null, new Object[] { source, expression });
     }
 
     private static MethodInfo GetSortMethod(String methodName)
