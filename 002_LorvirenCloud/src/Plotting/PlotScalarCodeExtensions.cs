@@ -78,7 +78,7 @@ namespace Lorviren.Cloud.Plotting
                 PlotScalarCode.NONIN_ONYX_II_SPO2_D
             };
 
-            if (percentUnits.ToList().Contains(scalarCode))
+            if (percentUnits.Contains(scalarCode))
             {
                 return Lorviren.Cloud.Localizations.Localization.UNITS_PERCENT;
             }
