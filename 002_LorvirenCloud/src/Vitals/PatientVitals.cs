@@ -81,7 +81,7 @@ namespace Lorviren.Cloud.Vitals
         public static PatientVitals Copy(PatientVitals obj)
         {
             if (obj == null) return null;
-            var newVitals = new PatientVitals()
+            return new PatientVitals()
             {
                 BloodPressureDiastolic = VitalSign.Copy(obj.BloodPressureDiastolic),
                 BloodPressureSystolic = VitalSign.Copy(obj.BloodPressureSystolic),
@@ -90,9 +90,6 @@ namespace Lorviren.Cloud.Vitals
                 Pulse = VitalSign.Copy(obj.Pulse),
                 O2 = VitalSign.Copy(obj.O2)
             };
-
-            return newVitals;
-
         }
 
         public void Update(VitalSign vitals)

@@ -26,14 +26,13 @@ namespace Lorviren.Cloud.Vitals
         {
             if (obj == null) return null;
 
-            var newVitals = new VitalSign()
+            return new VitalSign()
             {
                 PlotScalarCode = obj.PlotScalarCode,
                 UTCTimestamp = obj.UTCTimestamp,
                 Value = obj.Value,
                 VitalsType = obj.VitalsType
             };
-            return newVitals;
         }
     }
 }

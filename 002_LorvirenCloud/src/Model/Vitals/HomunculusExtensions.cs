@@ -28,8 +28,7 @@ namespace Lorviren.Cloud.Model.Vitals
             var attribute = value.GetType().GetTypeInfo().GetDeclaredField(value.ToString()).GetCustomAttribute(typeof(GroupAttribute));
             if (attribute == null) return null;
 
-            var group = ((GroupAttribute)attribute).Value as HomunculusSite?;
-            return group;
+            return ((GroupAttribute)attribute).Value as HomunculusSite?;
         }
 
         /// <summary>
