@@ -95,11 +95,11 @@ namespace Lorviren.Cloud.Scaffolding
         {
             //fabricate CollectionChanged from base class, but fill in the Item changed field
             //so our subscribers can know what exactly changed
-            var reset = new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, sender, sender, this.IndexOf((T)sender));
+            var args = new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, sender, sender, this.IndexOf((T)sender));
             // This raises CollectionChanged again, but the Replace event carries the same item as
             // new and old. The handler therefore adds and then removes a subscription, leaving the
             // count unchanged.
-            this.OnCollectionChanged(reset);
+            this.OnCollectionChanged(args);
         }
     }
 }

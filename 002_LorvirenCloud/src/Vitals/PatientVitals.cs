@@ -78,17 +78,17 @@ namespace Lorviren.Cloud.Vitals
         /// Deep copies each reading. The copy has no PropertyChanged subscribers, so setting
         /// properties during initialization raises nothing. A null argument gives null.
         /// </summary>
-        public static PatientVitals Copy(PatientVitals obj)
+        public static PatientVitals Copy(PatientVitals source)
         {
-            if (obj == null) return null;
+            if (source == null) return null;
             return new PatientVitals()
             {
-                BloodPressureDiastolic = VitalSign.Copy(obj.BloodPressureDiastolic),
-                BloodPressureSystolic = VitalSign.Copy(obj.BloodPressureSystolic),
-                Temperature = VitalSign.Copy(obj.Temperature),
-                Respiration = VitalSign.Copy(obj.Respiration),
-                Pulse = VitalSign.Copy(obj.Pulse),
-                O2 = VitalSign.Copy(obj.O2)
+                BloodPressureDiastolic = VitalSign.Copy(source.BloodPressureDiastolic),
+                BloodPressureSystolic = VitalSign.Copy(source.BloodPressureSystolic),
+                Temperature = VitalSign.Copy(source.Temperature),
+                Respiration = VitalSign.Copy(source.Respiration),
+                Pulse = VitalSign.Copy(source.Pulse),
+                O2 = VitalSign.Copy(source.O2)
             };
         }
 

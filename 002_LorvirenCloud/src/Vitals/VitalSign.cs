@@ -22,16 +22,16 @@ namespace Lorviren.Cloud.Vitals
         /// <summary>
         /// Keeps the source timestamp instead of the new object's construction time.
         /// </summary>
-        public static VitalSign Copy(VitalSign obj)
+        public static VitalSign Copy(VitalSign source)
         {
-            if (obj == null) return null;
+            if (source == null) return null;
 
             return new VitalSign()
             {
-                PlotScalarCode = obj.PlotScalarCode,
-                UTCTimestamp = obj.UTCTimestamp,
-                Value = obj.Value,
-                VitalsType = obj.VitalsType
+                PlotScalarCode = source.PlotScalarCode,
+                UTCTimestamp = source.UTCTimestamp,
+                Value = source.Value,
+                VitalsType = source.VitalsType
             };
         }
     }

@@ -19,17 +19,17 @@ namespace Lorviren.Cloud.Models.Binding
 
         /// <summary>
         /// Image context gives an ImageActivityPacket; every other context returns the base packet
-        /// as parsed. Null JSON input makes baseStatus null and throws.
+        /// as parsed. Null JSON input makes basePacket null and throws.
         /// </summary>
         public static ActivityPacket Parse(String json)
         {
-            ActivityPacket baseStatus = JsonConvert.DeserializeObject<ActivityPacket>(json);
-            switch (baseStatus.Context)
+            ActivityPacket basePacket = JsonConvert.DeserializeObject<ActivityPacket>(json);
+            switch (basePacket.Context)
             {
                 case ActivityContext.Image:
-                    return new ImageActivityPacket(baseStatus.Command, baseStatus.Data);
+                    return new ImageActivityPacket(basePacket.Command, basePacket.Data);
                 default:
-                    return baseStatus;
+                    return basePacket;
             }
         }
     }
