@@ -26,7 +26,7 @@ namespace Lorviren.Cloud.Vitals
                 HomunculusSite? group = this.Site.Group();
                 // The grouping is computed twice, once for the comparison and once in the
                 // variable. A site with no group gives null, not the general label.
-                return this.Site.Group() == HomunculusSite.NONE ? Localization.LABEL_GENERAL : (group?.LocalizedName()); ;
+                return this.Site.Group() == HomunculusSite.NONE ? Localization.LABEL_GENERAL : (group?.LocalizedName());
             }
         }        
         /// <summary>
