@@ -14,7 +14,7 @@ namespace Lorviren.Cloud.Plotting
         }
 
         /// <summary>
-        /// Field-by-field copy. Color is copied by reference if PlotColor is a class.
+        /// Field-by-field copy.
         /// </summary>
         public PlotPoint(PlotPoint rhs)
         {
