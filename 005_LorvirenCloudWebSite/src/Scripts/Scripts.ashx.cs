@@ -50,7 +50,7 @@ namespace Lorviren.Cloud.Web.Site.Scripts
                     if ((!_dtCached.ContainsKey(target) || File.GetLastWriteTimeUtc(path) > _dtCached[target]) || refresh)
                     {
                         code = ReadScripts(context, path);
-                        code = _cache[target] = code = compressor.Compress(code);
+                        code = _cache[target] = compressor.Compress(code);
                         _dtCached[target] = DateTime.UtcNow;
                     }
                     else
