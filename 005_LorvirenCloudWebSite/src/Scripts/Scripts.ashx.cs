@@ -69,11 +69,11 @@ namespace Lorviren.Cloud.Web.Site.Scripts
             }
         }
 
-        private void AddCacheHeaders(HttpContext context, TimeSpan refresh)
+        private void AddCacheHeaders(HttpContext context, TimeSpan maxAge)
         {            
-            context.Response.Expires = (int)refresh.TotalMinutes;
-            context.Response.Cache.SetExpires(DateTime.Now.Add(refresh));
-            context.Response.Cache.SetMaxAge(refresh);
+            context.Response.Expires = (int)maxAge.TotalMinutes;
+            context.Response.Cache.SetExpires(DateTime.Now.Add(maxAge));
+            context.Response.Cache.SetMaxAge(maxAge);
             context.Response.Cache.SetCacheability(HttpCacheability.Private);
             context.Response.Cache.SetValidUntilExpires(true);
         }
