@@ -49,11 +49,11 @@ namespace Lorviren.Cloud.Web.Site
 
         protected void Application_AuthenticateRequest(Object sender, EventArgs e)
         {
-            HttpApplication context = (HttpApplication)sender;
+            HttpApplication application = (HttpApplication)sender;
 
             AuthenticationManager.ProcessAuthenticationCookie(
-                context.Context.Request.Cookies[FormsAuthentication.FormsCookieName],
-                context.Context);
+                application.Context.Request.Cookies[FormsAuthentication.FormsCookieName],
+                application.Context);
         }
 
         protected void Application_Error(object sender, EventArgs e)
