@@ -42,8 +42,7 @@ namespace Lorviren.Cloud.Web.Site
                 };
                 writer.Format = BarcodeFormat.QR_CODE;
                 ((QrCodeEncodingOptions)writer.Options).ErrorCorrection = ErrorCorrectionLevel.L;
-                Bitmap bm;
-                bm = writer.Write(Zip(json));
+                Bitmap bm = writer.Write(Zip(json));
                 using (bm)
                 using (var ms = new System.IO.MemoryStream())
                 {
