@@ -16,7 +16,7 @@ namespace Lorviren.Cloud.Web.Site
                 this.js.Text = Lorviren.Cloud.Web.Site.Utilities.GetUIConfig();
                 string themeSrc = Utilities.GetTheme();
                 ThemeLink.Attributes.Add("href", themeSrc);
-                // determine if we received a valid reset key
+                // determine if we received a valid claim code
                 var query = Request.QueryString;
                 string code = query["Code"];
 

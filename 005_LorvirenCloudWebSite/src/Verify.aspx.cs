@@ -17,7 +17,7 @@ namespace Lorviren.Cloud.Web.Site
                 this.js.Text = Lorviren.Cloud.Web.Site.Utilities.GetUIConfig();
                 string themeSrc = Lorviren.Cloud.Web.Site.Utilities.GetTheme();
                 ThemeLink.Attributes.Add("href", themeSrc);
-                // determine if we received a valid reset key
+                // determine if we received a valid verification code
                 var query = Request.QueryString;
                 string code = query["Code"];
 
