@@ -32,7 +32,7 @@ namespace Lorviren.Cloud.Web.Site
                     }
                     else
                     {
-                        throw new Exception("The specified user was invalid."); ;
+                        throw new Exception("The specified user was invalid.");
                     }
                 }
                 else

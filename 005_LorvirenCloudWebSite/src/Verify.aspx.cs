@@ -32,7 +32,7 @@ namespace Lorviren.Cloud.Web.Site
                     }
                     else
                     {
-                        content.Text = "Could not verify a user from the provided code. <a href='/Login.aspx'>Go to Login.</a>"; ;
+                        content.Text = "Could not verify a user from the provided code. <a href='/Login.aspx'>Go to Login.</a>";
                         Response.Redirect("/Login.aspx", false);
                     }
                 }
