@@ -172,10 +172,10 @@ namespace Lorviren.Cloud.Web.Server.Managers
 
             foreach (string textPart in queryText)
             {
-                int num = 0;
-                if (int.TryParse(textPart, out num))
+                int id = 0;
+                if (int.TryParse(textPart, out id))
                 {
-                    includeIds.Add(num);
+                    includeIds.Add(id);
                 }
                 else
                 {

@@ -193,8 +193,8 @@ namespace Lorviren.Cloud.Web.Server.Managers
 
                 // Type 1 is taken as the personal contact type here; the email match below runs in
                 // memory over these rows.
-                IQueryable<Contact> users = db.Contacts.Where(c => c.OwnerUserId == userId && (int)c.ContactType == 1);
-                List<Contact> personalContacts = users.ToList();
+                IQueryable<Contact> ownerContacts = db.Contacts.Where(c => c.OwnerUserId == userId && (int)c.ContactType == 1);
+                List<Contact> personalContacts = ownerContacts.ToList();
                 Contact personalContact = personalContacts
                     .Where(c => c.ContactDetails != null && c.ContactDetails.Where(d => d.TypeName == "email" && emails.Contains(d.Value.Trim().ToLower())).FirstOrDefault() != null)
                     .FirstOrDefault();

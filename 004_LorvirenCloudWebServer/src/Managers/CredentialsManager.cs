@@ -190,8 +190,8 @@ namespace Lorviren.Cloud.Web.Server.Managers {
                     TokenType = formData.Get("token_type"),
                     AuthKey = formData.Get("user"),
                 };
-                int tmpExp;
-                ret.ExpiresIn = int.TryParse( formData.Get("expires_in"), out tmpExp ) ? tmpExp : (int?) null;
+                int expiresIn;
+                ret.ExpiresIn = int.TryParse( formData.Get("expires_in"), out expiresIn ) ? expiresIn : (int?) null;
                 return ret;
             }
         }

@@ -72,21 +72,21 @@ namespace Lorviren.Cloud.Web.Server.Managers
         public static string SerializeToJson(EnumRecord record)
         {
             List<string> items = new List<string>();
-            List<string> items2 = new List<string>();
-            List<string> items3 = new List<string>();
-            foreach (EnumRecordItem x in record.Items)
+            List<string> nameItems = new List<string>();
+            List<string> valueItems = new List<string>();
+            foreach (EnumRecordItem item in record.Items)
             {
-                items.Add(String.Format("\"{0}\": {1}", x.CodeName, x.Value));
-                items2.Add(String.Format("\"{0}\": \"{1}\"", x.CodeName, x.DisplayName));
+                items.Add(String.Format("\"{0}\": {1}", item.CodeName, item.Value));
+                nameItems.Add(String.Format("\"{0}\": \"{1}\"", item.CodeName, item.DisplayName));
                 // Values become bare object keys, e.g. 2: "openOrder", and negative ones quoted keys,
                 // e.g. "-1": "none"; two fields sharing a value produce duplicate keys, where the
                 // later one wins in JavaScript.
-                items3.Add(String.Format(x.Value < 0 ? "\"{0}\": \"{1}\"" : "{0}: \"{1}\"", x.Value, x.CodeName));
+                valueItems.Add(String.Format(item.Value < 0 ? "\"{0}\": \"{1}\"" : "{0}: \"{1}\"", item.Value, item.CodeName));
             }
 
             string js = SerializePrefix + record.Type.Name + " = { " + String.Join(", ", items.ToArray()) + " };\n";
-            js += SerializePrefix + record.Type.Name + "Names = { " + String.Join(", ", items2.ToArray()) + " };\n";
-            js += SerializePrefix + record.Type.Name + "Values = { " + String.Join(", ", items3.ToArray()) + " };";
+            js += SerializePrefix + record.Type.Name + "Names = { " + String.Join(", ", nameItems.ToArray()) + " };\n";
+            js += SerializePrefix + record.Type.Name + "Values = { " + String.Join(", ", valueItems.ToArray()) + " };";
             return js;
         }
 
@@ -126,33 +126,33 @@ namespace Lorviren.Cloud.Web.Server.Managers
             SerializeToJson = serializeToJson;
             Items = new List<EnumRecordItem>();
 
-            foreach (FieldInfo x in type.GetFields(BindingFlags.Static | BindingFlags.Public))
+            foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public))
             {
                 EnumRecordItem item = new EnumRecordItem();
                 // The raw constant is converted to int, so an enum whose underlying type is not int
                 // (byte, short, long, etc.) works too as long as its values fit in an int.
-                item.Value = Convert.ToInt32(x.GetRawConstantValue());
+                item.Value = Convert.ToInt32(field.GetRawConstantValue());
 
                 // When several EnumRecordAttribute instances apply, the last one enumerated wins;
                 // a null or empty CodeName or DisplayName from it still falls back to the field
                 // name below.
-                foreach (object attr in x.GetCustomAttributes(typeof(EnumRecordAttribute), true))
+                foreach (object attr in field.GetCustomAttributes(typeof(EnumRecordAttribute), true))
                 {
-                    EnumRecordAttribute x1 = (EnumRecordAttribute)attr;
-                    item.CodeName = x1.CodeName;
-                    item.DisplayName = x1.DisplayName;
+                    EnumRecordAttribute recordAttribute = (EnumRecordAttribute)attr;
+                    item.CodeName = recordAttribute.CodeName;
+                    item.DisplayName = recordAttribute.DisplayName;
                 }
 
                 if (String.IsNullOrEmpty(item.CodeName))
                 {
                     // Lower-cases only the first character, e.g. "OpenOrder" becomes "openOrder";
                     // a one-character name such as "A" becomes "a".
-                    item.CodeName = x.Name.Substring(0, 1).ToLowerInvariant() + x.Name.Substring(1);
+                    item.CodeName = field.Name.Substring(0, 1).ToLowerInvariant() + field.Name.Substring(1);
                 }
 
                 if (String.IsNullOrEmpty(item.DisplayName))
                 {
-                    item.DisplayName = x.Name.ToTitleCase();
+                    item.DisplayName = field.Name.ToTitleCase();
                 }
 
                 Items.Add(item);

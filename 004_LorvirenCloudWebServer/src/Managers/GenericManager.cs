@@ -126,8 +126,8 @@ namespace Lorviren.Cloud.Web.Server.Managers
 
         public static Type GetManagerType<TEntity>() where TEntity : BaseModel
         {
-            var namespaceName = typeof(TEntity).Name + "Manager";
-            var type = Type.GetType(ManagerNamespace + "." + namespaceName);
+            var managerName = typeof(TEntity).Name + "Manager";
+            var type = Type.GetType(ManagerNamespace + "." + managerName);
             return type;
         }
 
@@ -171,8 +171,8 @@ namespace Lorviren.Cloud.Web.Server.Managers
 
         public static Type GetManagerType(Type modelType)
         {
-            var namespaceName = modelType.Name + "Manager";
-            var type = Type.GetType(ManagerNamespace + "." + namespaceName);
+            var managerName = modelType.Name + "Manager";
+            var type = Type.GetType(ManagerNamespace + "." + managerName);
             return type;
         }
 

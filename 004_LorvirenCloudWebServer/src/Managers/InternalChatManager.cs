@@ -89,10 +89,10 @@ namespace Lorviren.Cloud.Web.Server.Managers
             User fromUser = UserManager.GetUser(fromId);
             string channel = $"/{toUser.CompanyId}/user/{toUser.Id}";
 
-            FM.WebSync.Publication m_Pub = new FM.WebSync.Publication();
-            m_Pub.DataJson = JsonConvert.SerializeObject(userNotification);
-            m_Pub.Channel = channel;
-            FM.WebSync.Server.WebSyncServer.Publish(m_Pub);
+            FM.WebSync.Publication publication = new FM.WebSync.Publication();
+            publication.DataJson = JsonConvert.SerializeObject(userNotification);
+            publication.Channel = channel;
+            FM.WebSync.Server.WebSyncServer.Publish(publication);
 
             Lorviren.Cloud.Web.Server.Managers.NotificationManager.Instance.InternalChatNotification(fromUser, toUser, userNotification);
         }

@@ -21,12 +21,12 @@ namespace Lorviren.Cloud.Web.Server.Managers
                     .OrderByDescending(m => m.CreatedOn);
 
                 DateTime filterFirstMessages = DateTime.UtcNow.AddDays(-30);
-                var intenalChatMessages = imResults.Where(m => m.CreatedOn > filterFirstMessages)
+                var internalChatMessages = imResults.Where(m => m.CreatedOn > filterFirstMessages)
                     .Take(25)
                     .ToList();
 
-                intenalChatMessages.Reverse();
-                return intenalChatMessages;
+                internalChatMessages.Reverse();
+                return internalChatMessages;
             }
         }
 

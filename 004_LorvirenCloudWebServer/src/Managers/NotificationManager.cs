@@ -181,7 +181,7 @@ namespace Lorviren.Cloud.Web.Server.Managers
                             break;
                     }
                     // Placeholder values substituted into the translated text.
-                    var vocalization = new Dictionary<string, string>()
+                    var substitutions = new Dictionary<string, string>()
                     {
                         { "FromName", from.DisplayName },
                         { "Detail", userNotification.NotificationDetail() }
@@ -189,7 +189,7 @@ namespace Lorviren.Cloud.Web.Server.Managers
 
                     var message = i18n.TranslatedString(
                        i18nKey,
-                        vocalization, culture, AuthenticationManager.CurrentIdentity);
+                        substitutions, culture, AuthenticationManager.CurrentIdentity);
 
                     var devices = UserManager.GetUserDevices(to);
                     foreach (var device in devices)

@@ -69,7 +69,7 @@ namespace Lorviren.Cloud.Web.Server.Managers
                     throw new Exception(i18n.TranslatedString("lorviren_cloud_exception_subdomain_not_available", culture));
                 }
 
-                var company = db.Companies.Where(company2 => (company2.Subdomain == subdomain)).FirstOrDefault();
+                var company = db.Companies.Where(c => (c.Subdomain == subdomain)).FirstOrDefault();
 
                 if(company != null)
                 {
@@ -85,10 +85,10 @@ namespace Lorviren.Cloud.Web.Server.Managers
         /// </summary>
         private static void SendMail(string subdomain, string sender, string recipient, string culture, string subjectKey, string bodyKey, params string[] substitutions)
         {
-            var culture2 = i18n.GetCultureFromString(culture);
+            var cultureInfo = i18n.GetCultureFromString(culture);
 
-            var subject = i18n.TranslatedString(subjectKey, culture2, AuthenticationManager.CurrentIdentity);
-            var body = string.Format(i18n.TranslatedString(bodyKey, culture2, AuthenticationManager.CurrentIdentity), substitutions);
+            var subject = i18n.TranslatedString(subjectKey, cultureInfo, AuthenticationManager.CurrentIdentity);
+            var body = string.Format(i18n.TranslatedString(bodyKey, cultureInfo, AuthenticationManager.CurrentIdentity), substitutions);
 
             var email = new Email(subject, body);
             // The sender receives a copy of every signup e-mail.
