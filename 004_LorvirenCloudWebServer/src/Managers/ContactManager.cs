@@ -191,9 +191,9 @@ namespace Lorviren.Cloud.Web.Server.Managers
                     .Where(d => d.TypeName == "email")
                     .Select(d => d.Value.Trim().ToLower());
 
-                // Type 1 is taken as the personal contact type here; the email match below runs in
-                // memory over these rows.
-                IQueryable<Contact> ownerContacts = db.Contacts.Where(c => c.OwnerUserId == userId && (int)c.ContactType == 1);
+                // Only personal contacts are loaded; the email match below runs in memory over these
+                // rows.
+                IQueryable<Contact> ownerContacts = db.Contacts.Where(c => c.OwnerUserId == userId && c.ContactType == ContactType.Personal);
                 List<Contact> personalContacts = ownerContacts.ToList();
                 Contact personalContact = personalContacts
                     .Where(c => c.ContactDetails != null && c.ContactDetails.Where(d => d.TypeName == "email" && emails.Contains(d.Value.Trim().ToLower())).FirstOrDefault() != null)

@@ -983,7 +983,7 @@ namespace Lorviren.Cloud.Web.Server.Managers
         public static void UpdateUserDevice(int userId, String oldToken, String newToken)
         {
             UserManager.DeleteUserDevice(new Lorviren.Cloud.Models.Device { UserId = userId, NotificationToken = oldToken });
-            UserManager.AddOrUpdateUserDevice(new Lorviren.Cloud.Models.Device { UserId = userId, NotificationToken = newToken, NotificationNetwork = NotificationManager.IsAPNToken(newToken) ? "APN" : "GCM" });
+            UserManager.AddOrUpdateUserDevice(new Lorviren.Cloud.Models.Device { UserId = userId, NotificationToken = newToken, NotificationNetwork = NotificationManager.IsAPNToken(newToken) ? NotificationManager.NETWORKAPPLE : NotificationManager.NETWORKGOOGLE });
         }
 
         public static List<Lorviren.Cloud.Models.Device> GetUserDevices(int userId)
