@@ -117,9 +117,7 @@ namespace Lorviren.Cloud.Web.Server.Managers
             {
                 // Ordered by creation time so transcripts read in the order messages were
                 // recorded.
-                var chatRequest = db.ChatMessages.Include(c => c.Chat).Include(c => c.User).Where(cr => cr.ChatId == chatId).OrderBy(cr => cr.CreatedOn).ToList();
-
-                return chatRequest;
+                return db.ChatMessages.Include(c => c.Chat).Include(c => c.User).Where(cr => cr.ChatId == chatId).OrderBy(cr => cr.CreatedOn).ToList();
             }
         }
 

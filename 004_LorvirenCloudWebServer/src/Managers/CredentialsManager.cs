@@ -119,8 +119,7 @@ namespace Lorviren.Cloud.Web.Server.Managers {
             using var httpResp = client.SendAsync( message ).Result;
             if (httpResp.StatusCode == HttpStatusCode.OK) {
                 var responseContent = httpResp.Content.ReadAsStringAsync().Result;
-                var tokenResponse = Parse(responseContent);
-                return tokenResponse;
+                return Parse(responseContent);
             }
             return null;
         }

@@ -38,8 +38,7 @@ namespace Lorviren.Cloud.Web.Server.Managers
 
         public static DbSet<TEntity> GetDbset<TEntity>(LorvirenDb db) where TEntity : BaseModel
         {
-            var dbSet = db.Set<TEntity>();
-            return dbSet;
+            return db.Set<TEntity>();
         }
 
         public static TEntity GetDefaultEntity<TEntity>(int id, IEnumerable<string> expand, IEnumerable<string> query, User requestingUser, Company requestingCompany) where TEntity : BaseModel
@@ -127,8 +126,7 @@ namespace Lorviren.Cloud.Web.Server.Managers
         public static Type GetManagerType<TEntity>() where TEntity : BaseModel
         {
             var managerName = typeof(TEntity).Name + "Manager";
-            var type = Type.GetType(ManagerNamespace + "." + managerName);
-            return type;
+            return Type.GetType(ManagerNamespace + "." + managerName);
         }
 
         public static MethodInfo GetManagerMethod(Type type, string methodName, Type[] arguments)
@@ -172,8 +170,7 @@ namespace Lorviren.Cloud.Web.Server.Managers
         public static Type GetManagerType(Type modelType)
         {
             var managerName = modelType.Name + "Manager";
-            var type = Type.GetType(ManagerNamespace + "." + managerName);
-            return type;
+            return Type.GetType(ManagerNamespace + "." + managerName);
         }
 
         public static bool HasIsDeletedFilter(Filter[] filters)

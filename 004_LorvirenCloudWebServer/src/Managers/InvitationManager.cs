@@ -293,7 +293,6 @@ namespace Lorviren.Cloud.Web.Server.Managers
 			Day.iCalendar eCal = CreateCalendarEvent(session, invitedUser, invitingUser);
 			
 			Dictionary<string, string> subs = CreateSubs(session, invitedUser, invitingUser);
-			ConfigManager config = ConfigManager.Instance;
 
 			string body = (invitedUser.Temporary) ? ScheduledEMailBodyTempUser : ScheduledEMailBodyExistingUser;
 			string subject = (invitedUser.Temporary) ? ScheduledEMailSubjectTempUser : ScheduledEMailSubjectExistingUser;
@@ -319,7 +318,6 @@ namespace Lorviren.Cloud.Web.Server.Managers
 		{
 			System.Globalization.CultureInfo invitedUserCulture =
 						   UserManager.GetUserCulture(invitedUser.Id).CultureInfo;
-			ConfigManager config = ConfigManager.Instance;
 			Dictionary<string, string> subs = CreateSubs(session, invitedUser, invitingUser);
 
 			Day.iCalendar eCal = new Day.iCalendar();

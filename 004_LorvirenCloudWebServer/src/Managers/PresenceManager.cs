@@ -21,8 +21,7 @@ namespace Lorviren.Cloud.Web.Server.Managers
             // quoted the same way before matching the record.
             var webSyncUsername = JsonConvert.SerializeObject(username);
             var boundClients = WebSyncServer.GetBoundClients(new FM.WebSync.Record("username", webSyncUsername));
-            var presence = GetPresence(boundClients);
-            return presence;
+            return GetPresence(boundClients);
         }
 
         /// <summary>

@@ -331,9 +331,7 @@ namespace Lorviren.Cloud.Web.Server.Managers
         {
             using (LorvirenDb db = new LorvirenDb())
             {
-                var messages = db.SessionMessages.Include("User").Where(m => m.SessionId == sessionId && !m.IsDeleted).OrderBy(m => m.CreatedOn).ToList();
-
-                return messages;
+                return db.SessionMessages.Include("User").Where(m => m.SessionId == sessionId && !m.IsDeleted).OrderBy(m => m.CreatedOn).ToList();
             }
         }
 
@@ -444,7 +442,7 @@ namespace Lorviren.Cloud.Web.Server.Managers
                     return sessionFileList;
                 }
 
-                var sessionFiles = db.SessionFiles.Cast<SessionFile>().Where(file => file.SessionId == sessionId && file.IsDeleted == false);
+                var sessionFiles = db.SessionFiles.Where(file => file.SessionId == sessionId && file.IsDeleted == false);
                 var ColList = sessionFiles.OrderByDescending(m => m.CreatedOn).ToList();
                 foreach (var session_file in ColList)
                 {

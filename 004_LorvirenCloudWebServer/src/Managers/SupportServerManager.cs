@@ -14,11 +14,9 @@ namespace Lorviren.Cloud.Web.Server.Managers
             // The context is disposed before returning, so the result is a detached entity.
             using(var db = new LorvirenDb())
             {
-                var result = db.SupportServers
+                return db.SupportServers
                                     .Where(ss => ((ss.HostUrl == domain) && (ss.CompanyId == companyId)))
                                     .FirstOrDefault();
-
-                return result;
             }
         }
 
@@ -29,11 +27,9 @@ namespace Lorviren.Cloud.Web.Server.Managers
         {
             using(var db = new LorvirenDb())
             {
-                var result = db.SupportServers
+                return db.SupportServers
                                     .Where(ss => (ss.Id == serverId))
                                     .FirstOrDefault();
-
-                return result;
             }
         }
     }

@@ -171,8 +171,7 @@ namespace Lorviren.Cloud.Web.Server.Managers
         {
             using (var dbContext = new LorvirenDb())
             {
-                var queryResult = dbContext.Credentials.Include(ra => ra.User).Where(ra => ra.AuthKey == authKey && ra.User.CompanyId == companyId).Select(ra => ra.User).FirstOrDefault();
-                return queryResult;
+                return dbContext.Credentials.Include(ra => ra.User).Where(ra => ra.AuthKey == authKey && ra.User.CompanyId == companyId).Select(ra => ra.User).FirstOrDefault();
             }
         }
 
@@ -194,8 +193,7 @@ namespace Lorviren.Cloud.Web.Server.Managers
                 }
             }
 
-            var users = GetUsersByEmails(emails);
-            return users;
+            return GetUsersByEmails(emails);
         }
 
         /// <summary>
@@ -510,23 +508,20 @@ namespace Lorviren.Cloud.Web.Server.Managers
             }
             using (var dbContext = new LorvirenDb())
             {
-                var user = dbContext.Users.Where(u => u.Username == username).FirstOrDefault();
-                return user;
+                return dbContext.Users.Where(u => u.Username == username).FirstOrDefault();
             }
         }
 
         public static Lorviren.Cloud.Models.User ParseEmailClaimCode(string code)
         {
             DateTime dt;
-            var user = ParseEmailCode(code, out dt);
-            return user;
+            return ParseEmailCode(code, out dt);
         }
 
         public static Lorviren.Cloud.Models.User ParseEmailResetCode(string code)
         {
             DateTime dt;
-            var user = ParseEmailCode(code, out dt);
-            return user;
+            return ParseEmailCode(code, out dt);
         }
 
         public static Boolean ClaimUser(RegisterModel model)
@@ -569,8 +564,7 @@ namespace Lorviren.Cloud.Web.Server.Managers
                     var user = dbContext.Users.Where(u => u.Username == parsedUser.Username).FirstOrDefault();
                     user.Temporary = false;
                     dbContext.SaveChanges();
-                    var newUser = dbContext.Users.Where(u => u.Username == user.Username && !u.IsDeleted).FirstOrDefault();
-                    return newUser;
+                    return dbContext.Users.Where(u => u.Username == user.Username && !u.IsDeleted).FirstOrDefault();
                 }
             }
             return null;
@@ -642,7 +636,7 @@ namespace Lorviren.Cloud.Web.Server.Managers
 
                 // Generate 6 digit passcode
                 int length = 6;
-                string digits = String.Format("{0}", NextSecureCode(1, 1000000).ToString("D" + length));
+                string digits = NextSecureCode(1, 1000000).ToString("D" + length);
 
                 user.ResetRequested = true;
                 var now = DateTime.UtcNow;
@@ -835,8 +829,7 @@ namespace Lorviren.Cloud.Web.Server.Managers
             {
                 if (found != null && found.PendingSetup.HasValue)
                 {
-                    var setup = dbContext.GlassConfigurations.Where(glassSetup => glassSetup.Id == found.PendingSetup.Value).FirstOrDefault();
-                    return setup;
+                    return dbContext.GlassConfigurations.Where(glassSetup => glassSetup.Id == found.PendingSetup.Value).FirstOrDefault();
 
                 }
             }
@@ -990,8 +983,7 @@ namespace Lorviren.Cloud.Web.Server.Managers
         {
             using (var dbContext = new Lorviren.Cloud.Web.Server.Database.LorvirenDb())
             {
-                var devicesFound = dbContext.Devices.Where(device => device.UserId == userId && !device.IsDeleted).ToList();
-                return devicesFound;
+                return dbContext.Devices.Where(device => device.UserId == userId && !device.IsDeleted).ToList();
             }
         }
 
@@ -1032,8 +1024,7 @@ namespace Lorviren.Cloud.Web.Server.Managers
         {
             using (var dbContext = new Lorviren.Cloud.Web.Server.Database.LorvirenDb())
             {
-                var devicesFound = dbContext.Devices.Where(device => device.UserId == userId && device.IsDeleted == false && device.UniqueId == uniqueId).ToList();
-                return devicesFound;
+                return dbContext.Devices.Where(device => device.UserId == userId && device.IsDeleted == false && device.UniqueId == uniqueId).ToList();
             }
         }
 
