@@ -194,7 +194,7 @@ namespace Lorviren.Cloud.Web.Server.Managers
                     var devices = UserManager.GetUserDevices(to);
                     foreach (var device in devices)
                     {
-                        // Soft-deleted devices are kept in the list but must not receive alerts.
+                        // Soft-deleted devices must not receive alerts; GetUserDevices already leaves them out.
                         if (device.IsDeleted) continue;
 
                         string network = device.NotificationNetwork;

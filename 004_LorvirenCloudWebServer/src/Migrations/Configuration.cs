@@ -268,7 +268,7 @@ namespace Lorviren.Cloud.Web.Server.Migrations
 
                     context.SaveChanges();
 
-                    // Both usernames come from the rows with an empty fourth column above, so
+                    // Both usernames come from the rows with an empty third column above, so
                     // those users exist by this point.
                     var us1 = context.Users.Include(u => u.Department).Where(u => u.Username == "chrisbenson@example.com").FirstOrDefault();
                     us1.DepartmentId = dp1.Id;
