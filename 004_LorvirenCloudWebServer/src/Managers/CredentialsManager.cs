@@ -119,8 +119,7 @@ namespace Lorviren.Cloud.Web.Server.Managers {
             using var httpResp = client.SendAsync( message ).Result;
             if (httpResp.StatusCode == HttpStatusCode.OK) {
                 var responseContent = httpResp.Content.ReadAsStringAsync().Result;
-                var tokenResponse = Parse(responseContent);
-                return tokenResponse;
+                return Parse(responseContent);
             }
             return null;
         }
@@ -190,8 +189,8 @@ namespace Lorviren.Cloud.Web.Server.Managers {
                     TokenType = formData.Get("token_type"),
                     AuthKey = formData.Get("user"),
                 };
-                int tmpExp;
-                ret.ExpiresIn = int.TryParse( formData.Get("expires_in"), out tmpExp ) ? tmpExp : (int?) null;
+                int expiresIn;
+                ret.ExpiresIn = int.TryParse( formData.Get("expires_in"), out expiresIn ) ? expiresIn : (int?) null;
                 return ret;
             }
         }

@@ -181,7 +181,7 @@ namespace Lorviren.Cloud.Web.Server.Managers
                             break;
                     }
                     // Placeholder values substituted into the translated text.
-                    var vocalization = new Dictionary<string, string>()
+                    var substitutions = new Dictionary<string, string>()
                     {
                         { "FromName", from.DisplayName },
                         { "Detail", userNotification.NotificationDetail() }
@@ -189,12 +189,12 @@ namespace Lorviren.Cloud.Web.Server.Managers
 
                     var message = i18n.TranslatedString(
                        i18nKey,
-                        vocalization, culture, AuthenticationManager.CurrentIdentity);
+                        substitutions, culture, AuthenticationManager.CurrentIdentity);
 
                     var devices = UserManager.GetUserDevices(to);
                     foreach (var device in devices)
                     {
-                        // Soft-deleted devices are kept in the list but must not receive alerts.
+                        // Soft-deleted devices must not receive alerts; GetUserDevices already leaves them out.
                         if (device.IsDeleted) continue;
 
                         string network = device.NotificationNetwork;
