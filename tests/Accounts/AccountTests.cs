@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Lorviren.Tests.Accounts
 {
-    /// <summary>L1–L3: registration, claim and verification by mailed code, sign-in, password resets by mail and SMS.</summary>
+    /// <summary>Registration, claim and verification by mailed code, sign-in, password resets by mail and SMS.</summary>
     public class AccountTests
     {
         [Fact]

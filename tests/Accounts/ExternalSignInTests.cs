@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Lorviren.Tests.Accounts
 {
-    /// <summary>L13: tokens from a company's support server (the stand-in in stubs/SupportServer, at the address of the
+    /// <summary>Tokens from a company's support server (the stand-in in stubs/SupportServer, at the address of the
     /// setting "supportServerUrl"), the sync link and the local user of an external one.</summary>
     public class ExternalSignInTests
     {

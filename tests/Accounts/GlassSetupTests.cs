@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Lorviren.Tests.Accounts
 {
-    /// <summary>L14: a device's pending and temporary headset setups, and the GlassSetupManager hooks.</summary>
+    /// <summary>A device's pending and temporary headset setups, and the GlassSetupManager hooks.</summary>
     public class GlassSetupTests
     {
         private static GlassSetup SeededDefault(User requester)

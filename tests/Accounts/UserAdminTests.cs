@@ -13,7 +13,7 @@ using Xunit;
 
 namespace Lorviren.Tests.Accounts
 {
-    /// <summary>L4 user admin and presence, L17 context and UI config, L18 mail.</summary>
+    /// <summary>User admin and presence, context and UI config, mail.</summary>
     public class UserAdminTests
     {
         [Fact]

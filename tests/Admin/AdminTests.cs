@@ -44,7 +44,6 @@ namespace Lorviren.Tests.Admin
             }
         }
 
-        // L5
         [Fact]
         public void GenericCrudFiltersSortsPagesSoftDeletesAndKeepsTheAuditFields()
         {
@@ -205,7 +204,6 @@ namespace Lorviren.Tests.Admin
             Assert.Equal("lens", GenericManager.GetEntity<RemoteCamera>(camera.Id, None, None, SuperAdmin, null).Password);
         }
 
-        // L6
         [Fact]
         public void CompaniesAreFoundByIdSubdomainAndTwilioNumberAndFeedTheSubdomainMap()
         {
@@ -258,7 +256,6 @@ namespace Lorviren.Tests.Admin
             Assert.Contains(mails, m => m.Contains("See your waiting patients") && m.Contains("/Default.aspx#evisit") && !m.Contains("/ChatPage.aspx"));
         }
 
-        // L15
         [Fact]
         public void LicencesAreStoredUpdatedListedWithoutDeletedOnesAndTheServerCheckRefuses()
         {
