@@ -126,7 +126,7 @@ namespace Lorviren.Cloud.Web.Server.Managers
                         {
                             // Google receives the same fields as the Apple custom items, but as
                             // one JSON payload built from this class.
-                            var notice = new GcnInviteNotice
+                            var notice = new GcmInviteNotice
                             {
                                 CreatedOn = DateTime.UtcNow,
                                 ToUserId = to.Id.ToString(),
@@ -226,7 +226,7 @@ namespace Lorviren.Cloud.Web.Server.Managers
                             // reached.
                             userNotification.To = to;
                             userNotification.From = from;
-                            var notice = new GcnUserNotification
+                            var notice = new GcmUserNotification
                             {
                                 CreatedOn = DateTime.UtcNow,
                                 ToUserId = to.Id.ToString(),
@@ -279,9 +279,9 @@ namespace Lorviren.Cloud.Web.Server.Managers
             if (notification != null) gcm = notification as GcmNotification;
             if (gcm != null)
             {
-                // Parsed as GcnInviteNotice even for chat payloads; only ToUserId is read, and
+                // Parsed as GcmInviteNotice even for chat payloads; only ToUserId is read, and
                 // both payload classes share that field name.
-                var notice = JsonConvert.DeserializeObject<GcnInviteNotice>(gcm.JsonData);
+                var notice = JsonConvert.DeserializeObject<GcmInviteNotice>(gcm.JsonData);
                 // A missing ToUserId converts to 0 rather than throwing.
                 var userId = Convert.ToInt32(notice.ToUserId);
                 UserManager.UpdateUserDevice(userId, oldSubscriptionId, newSubscriptionId);
@@ -301,7 +301,7 @@ namespace Lorviren.Cloud.Web.Server.Managers
             if (notification != null) gcm = notification as GcmNotification;
             if (gcm != null)
             {
-                var notice = JsonConvert.DeserializeObject<GcnInviteNotice>(gcm.JsonData);
+                var notice = JsonConvert.DeserializeObject<GcmInviteNotice>(gcm.JsonData);
                 var userId = Convert.ToInt32(notice.ToUserId);
                 UserManager.DeleteUserDevice(new Device
                 {
@@ -353,7 +353,7 @@ namespace Lorviren.Cloud.Web.Server.Managers
     /// JSON body sent to Android for session invitations; also used to read ToUserId back in the
     /// subscription callbacks.
     /// </summary>
-    class GcnInviteNotice
+    class GcmInviteNotice
     {
         [ReadOnly(true)]
         [DateTimeKindAttribute(DateTimeKind.Utc)]
@@ -377,7 +377,7 @@ namespace Lorviren.Cloud.Web.Server.Managers
     /// JSON body sent to Android for internal chat alerts; ids are strings to match the invite
     /// payload.
     /// </summary>
-    class GcnUserNotification
+    class GcmUserNotification
     {
         [ReadOnly(true)]
         [DateTimeKindAttribute(DateTimeKind.Utc)]
